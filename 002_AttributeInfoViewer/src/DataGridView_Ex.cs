@@ -1,0 +1,60 @@
+using System.Windows.Forms;
+
+namespace AttributeInfoViewer
+{
+    /// <summary>
+    /// データグリッドビュー
+    /// </summary>
+    internal class DataGridView_Ex : DataGridView
+    {
+        /// <summary>
+        /// 指定したプロパティの状態によってスクロールバーを取得する
+        /// </summary>
+        /// <param name="horizontal"></param>
+        /// <param name="ctl"></param>
+        /// <returns></returns>
+        private ScrollBar GetScroll(bool horizontal, Control ctl)
+        {
+            if (ctl != null)
+            {
+                if (horizontal && ctl is HScrollBar)
+                {
+                    return (ScrollBar)ctl;
+                }
+                else if (!horizontal && ctl is VScrollBar)
+                {
+                    return (ScrollBar)ctl;
+                }
+                foreach (Control c in ctl.Controls)
+                {
+                    ScrollBar sb = GetScroll(horizontal, c);
+                    if (sb != null)
+                    {
+                        return sb;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 指定したプロパティの値が変更されたら実行される
+        /// </summary>
+        /// <param name="e"></param>
+        protected override void OnEnabledChanged(System.EventArgs e)
+        {
+            base.OnEnabledChanged(e);
+
+            ScrollBar hSB = GetScroll(true, this);
+            ScrollBar vSB = GetScroll(false, this);
+            if (hSB != null)
+            {
+                hSB.Enabled = this.Enabled;
+            }
+            if (vSB != null)
+            {
+                vSB.Enabled = this.Enabled;
+            }
+        }
+    }
+}
