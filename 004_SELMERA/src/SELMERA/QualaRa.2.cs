@@ -9,9 +9,7 @@ using System.Windows.Interop;
 using System.ServiceModel;
 using System.Threading;
 using System.Windows.Threading;
-using QualaRa.ServiceReference1;
-using ServiceReference1 = QualaRa.ServiceReference1;
-using ServiceReference3 = QualaRa.ServiceReference3;
+using ServiceReference1;
 using System.Threading.Tasks;
 using System.Windows;
 namespace SELMERA
