@@ -8,13 +8,14 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using FormMsg_SetAutoCheckInVal = AttributeInfoManagement.FormMsg_SetAutoCheckInVal;
 
 namespace AttributeInfoViewer
 {
     public class Command
     {
         #region ArkLicense
-        private static class Define
+        internal static class Define
         {
             public const string strAutoLicCheckInFileName = "AutoLicCheckIn.txt";
 
@@ -85,7 +86,7 @@ namespace AttributeInfoViewer
         /// </summary>
         private static void InitArkLic()
         {
-            ArkLic = new QualaRa(Define.ProductCode_Lic, QualaRa.EPkgType.Arktec, Define.TrialSpan);
+            ArkLic = new QualaRa(Define.ProductCode_Lic, QualaRa.EPkgType.Ark_Navis, Define.TrialSpan);
         }
 
         /// <summary>
@@ -177,6 +178,11 @@ namespace AttributeInfoViewer
             LargeIcon = @"Icons\ナビスワークス_navis_32.png",
             CanToggle = true,
             DisplayName = "拡張データ確認")]
+        [CommandAttribute(Define.BtnID.strExportReasgData,
+            Icon = @"Icons\再付与データ出力_navis_16.png",
+            LargeIcon = @"Icons\再付与データ出力_navis_32.png",
+            CanToggle = true,
+            DisplayName = "再付与データ出力")]
         [CommandAttribute(Define.BtnID.strArkLicense,
             Icon = @"Icons\ライセンス_navis_16.png",
             LargeIcon = @"Icons\ライセンス_navis_32.png",
@@ -218,6 +224,9 @@ namespace AttributeInfoViewer
                 {
                     case Define.BtnID.strShowExtendedDataLst:
                         Cmd_ShowExtendedDataLst();
+                        break;
+                    case Define.BtnID.strExportReasgData:
+                        Cmd_ExportReasgData();
                         break;
 
                     case Define.BtnID.strCheckInArkLicense:
@@ -564,7 +573,7 @@ namespace AttributeInfoViewer
                                             continue;
                                         }
 
-                                        if (TplData.GetProDefType(strArrTplVal.DataType) != TplData.PRODEFTYPE.Normal)
+                                        if (TplData.GetProDefType(strArrTplVal.DataType) != TplData.DEF_TYPE.Manual)
                                         {
                                             strArrTplVal.DataType = TplData.DATA_TYPE.Text;
                                         }

@@ -684,7 +684,7 @@ namespace AttributeInfoViewer
         public static bool CheckCheckFileFormat(
             AttributeInfoViewer.Data.XmlData xmlData,
             object[,] objData,
-            out (int, int) tFirst,
+            out (int intRowIndexFirst, int intColIndexFirst) tFirst,
             out string strErrMsg)
         {
             tFirst = (0, 0);
@@ -795,7 +795,7 @@ namespace AttributeInfoViewer
         public static bool CheckClrIdxInputValFormat(
             AttributeInfoViewer.Data.XmlData xmlData,
             object[,] objClrIdx,
-            out (int, int) tFirst,
+            out (int x, int y) tFirst,
             out string strErrMsg)
         {
             strErrMsg = "";

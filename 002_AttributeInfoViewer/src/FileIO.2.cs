@@ -160,7 +160,7 @@ namespace AttributeInfoViewer
                 try
                 {
                     //インスタンス生成
-                    oXL = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    oXL = Common.CreateExcelObj();
 
                     //アラートを非表示
                     oXL.Visible = false;
@@ -379,7 +379,7 @@ namespace AttributeInfoViewer
                 try
                 {
                     //インスタンス生成
-                    oXL = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    oXL = Common.CreateExcelObj();
 
                     //アラートを非表示
                     oXL.Visible = false;
@@ -607,7 +607,7 @@ namespace AttributeInfoViewer
                 try
                 {
                     //インスタンス生成
-                    oXL = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    oXL = Common.CreateExcelObj();
 
                     //アラートを非表示
                     oXL.Visible = false;

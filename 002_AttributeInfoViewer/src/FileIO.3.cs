@@ -4,9 +4,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using AttributeInfoViewer.Properties;
 using Microsoft.Office.Interop.Excel;
-using NavisworksTransport;
 
 
 namespace AttributeInfoViewer
@@ -42,8 +40,8 @@ namespace AttributeInfoViewer
                 }
                 finally
                 {
-                    if (clr != null) { System.Runtime.InteropServices.Marshal.ReleaseComObject(clr); clr = null; }
-                    if (c != null) { System.Runtime.InteropServices.Marshal.ReleaseComObject(c); c = null; }
+                    if (clr != null) { Marshal.ReleaseComObject(clr); clr = null; }
+                    if (c != null) { Marshal.ReleaseComObject(c); c = null; }
                 }
             }
 
@@ -104,10 +102,9 @@ namespace AttributeInfoViewer
             {
                 try
                 {
-                    // The Excel application is created from its COM class id rather than with new.
                     // A failure here (for example, Excel not installed) is reported under a fixed
                     // key rather than a file path, and nothing is written.
-                    appExcel = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    appExcel = Common.CreateExcelObj();
                     // Excel is kept hidden, and alerts are turned off so that Delete and SaveAs
                     // never stop on a dialog that nobody can see. Alerts are turned back on just
                     // before Quit.
@@ -178,7 +175,7 @@ namespace AttributeInfoViewer
                             {
                                 ws = wss[i];
                                 ws.Delete();
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                                Marshal.ReleaseComObject(ws);
                                 ws = null;
                             }
 
@@ -189,9 +186,9 @@ namespace AttributeInfoViewer
                             // Sheets_NoNameSet is written to it, the sheet keeps this name.
                             ws.Name = "Sheet1";
 
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+                            Marshal.ReleaseComObject(rg);
                             rg = null;
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                            Marshal.ReleaseComObject(ws);
                             ws = null;
                         }
                         else
@@ -213,7 +210,7 @@ namespace AttributeInfoViewer
                                 // wss.Add inserts the new sheet in front of the active sheet, so
                                 // the sheet order does not have to match the order the tables were
                                 // added in. Tables are written by index, whatever the names are.
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(wss.Add());
+                                Marshal.ReleaseComObject(wss.Add());
                             }
                         }
 
@@ -277,7 +274,7 @@ namespace AttributeInfoViewer
                                         {
                                             rgBorder = ws.Range["A1:A4"];
                                             DrawBorders(rgBorder);
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgBorder);
+                                            Marshal.ReleaseComObject(rgBorder);
                                             rgBorder = null;
                                             rgBorder = ws.Range["A5", rgEnd];
                                             DrawBorders(rgBorder);
@@ -297,17 +294,17 @@ namespace AttributeInfoViewer
                                                 rgHeader = ws.Range["A1"];
                                                 interior = rgHeader.Interior;
                                                 interior.Color = Define.ColHeaderColor1;
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(interior);
+                                                Marshal.ReleaseComObject(interior);
                                                 interior = null;
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(rgHeader);
+                                                Marshal.ReleaseComObject(rgHeader);
                                                 rgHeader = null;
 
                                                 rgHeader = ws.Range["A3"];
                                                 interior = rgHeader.Interior;
                                                 interior.Color = Define.ColHeaderColor1;
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(interior);
+                                                Marshal.ReleaseComObject(interior);
                                                 interior = null;
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(rgHeader);
+                                                Marshal.ReleaseComObject(rgHeader);
                                                 rgHeader = null;
 
                                                 rgHeader = ws.Range["A5:C5"];
@@ -337,11 +334,11 @@ namespace AttributeInfoViewer
                                                 interior.Color = Define.ColHeaderColor2;
                                                 rgHeader.HorizontalAlignment = XlHAlign.xlHAlignCenter;
 
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(interior);
+                                                Marshal.ReleaseComObject(interior);
                                                 interior = null;
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(rgHeader);
+                                                Marshal.ReleaseComObject(rgHeader);
                                                 rgHeader = null;
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(rgLastCol);
+                                                Marshal.ReleaseComObject(rgLastCol);
                                                 rgLastCol = null;
 
                                                 rgLastCol = rg[2, rgCol.Count];
@@ -350,9 +347,9 @@ namespace AttributeInfoViewer
                                                 interior.Color = Define.ColHeaderColor1;
                                                 rgHeader.HorizontalAlignment = XlHAlign.xlHAlignCenter;
 
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(interior);
+                                                Marshal.ReleaseComObject(interior);
                                                 interior = null;
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(rgHeader);
+                                                Marshal.ReleaseComObject(rgHeader);
                                                 rgHeader = null;
 
                                                 rgHeader = ws.Range["A1:A8"];
@@ -376,55 +373,55 @@ namespace AttributeInfoViewer
                                         // reference to Excel.
                                         if (interior != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(interior);
+                                            Marshal.ReleaseComObject(interior);
                                             interior = null;
                                         }
 
                                         if (rgHeader != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgHeader);
+                                            Marshal.ReleaseComObject(rgHeader);
                                             rgHeader = null;
                                         }
 
                                         if (rgLastCol != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgLastCol);
+                                            Marshal.ReleaseComObject(rgLastCol);
                                             rgLastCol = null;
                                         }
 
                                         if (rgBorder != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgBorder);
+                                            Marshal.ReleaseComObject(rgBorder);
                                             rgBorder = null;
                                         }
 
                                         if (rgCol != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgCol);
+                                            Marshal.ReleaseComObject(rgCol);
                                             rgCol = null;
                                         }
 
                                         if (rgTop != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgTop);
+                                            Marshal.ReleaseComObject(rgTop);
                                             rgTop = null;
                                         }
 
                                         if (rgCell != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgCell);
+                                            Marshal.ReleaseComObject(rgCell);
                                             rgCell = null;
                                         }
 
                                         if (rgEnd != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rgEnd);
+                                            Marshal.ReleaseComObject(rgEnd);
                                             rgEnd = null;
                                         }
 
                                         if (rg != null)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+                                            Marshal.ReleaseComObject(rg);
                                             rg = null;
                                         }
                                     }
@@ -434,7 +431,7 @@ namespace AttributeInfoViewer
                             {
                                 if (ws != null)
                                 {
-                                    System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                                    Marshal.ReleaseComObject(ws);
                                     ws = null;
                                 }
 
@@ -491,19 +488,19 @@ namespace AttributeInfoViewer
                     {
                         if (rg != null)
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(rg);
+                            Marshal.ReleaseComObject(rg);
                             rg = null;
                         }
 
                         if (ws != null)
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                            Marshal.ReleaseComObject(ws);
                             ws = null;
                         }
 
                         if (wss != null)
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(wss);
+                            Marshal.ReleaseComObject(wss);
                             wss = null;
                         }
 
@@ -512,7 +509,7 @@ namespace AttributeInfoViewer
                             // Close is called before the release, so the workbook does not stay
                             // open inside the hidden Excel instance.
                             wb.Close();
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(wb);
+                            Marshal.ReleaseComObject(wb);
                             wb = null;
                         }
 
@@ -524,7 +521,7 @@ namespace AttributeInfoViewer
             {
                 if (wbs != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(wbs);
+                    Marshal.ReleaseComObject(wbs);
                     wbs = null;
                 }
 
@@ -532,7 +529,7 @@ namespace AttributeInfoViewer
                 {
                     appExcel.DisplayAlerts = true;
                     appExcel.Quit();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(appExcel);
+                    Marshal.ReleaseComObject(appExcel);
                     appExcel = null;
                 }
             }
@@ -559,31 +556,31 @@ namespace AttributeInfoViewer
                 border = borders[XlBordersIndex.xlEdgeLeft];
                 border.LineStyle = XlLineStyle.xlContinuous;
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(border);
+                Marshal.ReleaseComObject(border);
                 border = null;
 
                 border = borders[XlBordersIndex.xlEdgeRight];
                 border.LineStyle = XlLineStyle.xlContinuous;
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(border);
+                Marshal.ReleaseComObject(border);
                 border = null;
 
                 border = borders[XlBordersIndex.xlEdgeTop];
                 border.LineStyle = XlLineStyle.xlContinuous;
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(border);
+                Marshal.ReleaseComObject(border);
                 border = null;
 
                 border = borders[XlBordersIndex.xlEdgeBottom];
                 border.LineStyle = XlLineStyle.xlContinuous;
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(border);
+                Marshal.ReleaseComObject(border);
                 border = null;
 
                 border = borders[XlBordersIndex.xlInsideVertical];
                 border.LineStyle = XlLineStyle.xlContinuous;
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(border);
+                Marshal.ReleaseComObject(border);
                 border = null;
 
                 border = borders[XlBordersIndex.xlInsideHorizontal];
@@ -593,13 +590,13 @@ namespace AttributeInfoViewer
             {
                 if (border != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(border);
+                    Marshal.ReleaseComObject(border);
                     border = null;
                 }
 
                 if (borders != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(borders);
+                    Marshal.ReleaseComObject(borders);
                     borders = null;
                 }
             }

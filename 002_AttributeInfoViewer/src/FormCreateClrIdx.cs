@@ -21,7 +21,7 @@ namespace AttributeInfoViewer
         /// These strings are written to and read from the sheet, so changing them breaks
         /// round-tripping of saved settings.
         /// </summary>
-        static class Define
+        internal static class Define
         {
             // ※XMLにON/OFFが出力されるため規定外の文字を使用してはならない
             const string strON = "ON";
@@ -57,7 +57,7 @@ namespace AttributeInfoViewer
                 return RangeValType.Val;
             }
         }
-        enum RangeValType
+        internal enum RangeValType
         {
             Per,
             Val
@@ -111,8 +111,10 @@ namespace AttributeInfoViewer
         private System.Windows.Forms.RadioButton rdo_LimitUpperOrLower;
         private System.Windows.Forms.CheckBox chk_NumIndexing;
 
-        [DllImport("user32.dll")]
-        private static extern bool HideCaret(IntPtr hWnd); // 対象コントロール(TextBox)のキャレットを非表示にする
+        [DllImport("user32.dll", EntryPoint = "HideCaret")]
+        private static extern bool HideCaret_User32(IntPtr hWnd); // 対象コントロール(TextBox)のキャレットを非表示にする
+        // user32が無い環境(Mono)ではキャレットを残したまま続行する
+        private static bool HideCaret(IntPtr hWnd) { try { return HideCaret_User32(hWnd); } catch (Exception) { return false; } }
 
         protected override void Dispose(bool disposing)
         {
@@ -872,8 +874,8 @@ namespace AttributeInfoViewer
                             txt_ClrNumUpper.BackColor = customClrs[3];
                             // Restores the string and number indexing flags; each is applied only
                             // when its cell is present.
-                            if (obj[code.x + 6, code.y] != null) chk_StrIndexing.Checked = ConvToBoolONOrOFF(obj[7, code.y].ToString());
-                            if (obj[code.x + 7, code.y] != null) chk_NumIndexing.Checked = ConvToBoolONOrOFF(obj[8, code.y].ToString());
+                            if (obj[code.x + 6, code.y] != null) chk_StrIndexing.Checked = ConvToBoolONOrOFF(obj[code.x + 6, code.y].ToString());
+                            if (obj[code.x + 7, code.y] != null) chk_NumIndexing.Checked = ConvToBoolONOrOFF(obj[code.x + 7, code.y].ToString());
                             {
                                 int intTemp = 0;
                                 double doubleTemp = 0.0;

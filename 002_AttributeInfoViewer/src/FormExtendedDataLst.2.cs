@@ -15,6 +15,7 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using Application = Autodesk.Navisworks.Api.Application;
+using AttributeInfoViewer.Data;
 using GridView = ExpandableGridView.ExpandableGridView;
 
 namespace AttributeInfoViewer
@@ -362,7 +363,7 @@ namespace AttributeInfoViewer
         /// This may be called from a non-UI thread, so the call is marshalled back to the UI thread
         /// before any control is touched.
         /// </summary>
-        private void ChangeEnabled_Functions(bool bState)
+        private void ChangeEnabled_Functions(bool bState = true)
         {
             if (this.InvokeRequired)
             {

@@ -5,7 +5,6 @@ using Autodesk.Navisworks.Api;
 using System.Collections.Generic;
 using AttributeInfoViewer.Data;
 using System.ComponentModel;
-using AttributeInfoViewer.Desktop;
 using Autodesk.Navisworks.Api.DocumentParts;
 using System.IO;
 using System.Data;

@@ -11,12 +11,12 @@ namespace AttributeInfoViewer
     public partial class FormExtendedDataLst : Form
     {
         /// <summary>
-        /// Handles the execute button: rebuilds every property-set tab from either the model's
+        /// Rebuilds every property-set tab from either the model's
         /// properties or a chosen check file, then indexes the drawing's objects by key and hooks
         /// document and tab events. Every early return still runs the finally block, which writes
         /// collected logs only while bOutputLog is true.
         /// </summary>
-        private async void btn_Exe_Click(object sender, EventArgs e)
+        private async System.Threading.Tasks.Task SetDataGirdViewAsync()
         {
             // The lock check is cleared before anything else, so it ends up unchecked even when a
             // later check returns early.
@@ -155,7 +155,7 @@ namespace AttributeInfoViewer
                     // The first control entry whose group list contains the selected group
                     // supplies the definition file path. If no entry matches, the result is null,
                     // and reading DefPath throws into the general catch block.
-                    var ctrlData = CtrlDatas.FirstOrDefault(c => c.Grps.Contains(strGrpName));
+                    var ctrlData = CtrlDatas.FirstOrDefault(c => c.GrpName == strGrpName);
 
                     strDefPath = ctrlData.DefPath;
 
@@ -531,7 +531,7 @@ namespace AttributeInfoViewer
                     // The return code decides the path: -2, -1 and 0 are rejected as not being a
                     // check file, and any other value continues.
                     int nImpRslt = FileIO.ImportExcelconfirmationBooks(new List<string>() { txt_CheckPath.Text },
-                        out var dicExcelsData, out var dicHandles, out var lstExcelFullName, fm, doc.CurrentFileName, xmlData);
+                        out var dicExcelsData, out var dicHandles, out var lstExcelFullName, fm, doc.CurrentFileName, xmlData, conf: true);
                     switch (nImpRslt)
                     {
                         case -2:

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using CommonModule;
 using System.Drawing;
 using AN = Autodesk.Navisworks.Api;
 using System.Windows.Forms.VisualStyles;
@@ -78,7 +77,7 @@ namespace AttributeInfoViewer
         private string TargetGrp { get; set; } = "";
         private Dictionary<string, List<ModelItem>> DictObjKeyAndObjs { get; set; }
         private Dictionary<string, List<TplData>> DictProSetAndTplDatas { get; set; }
-        public Dictionary<string, (string strCtrlFilePatn, string strCtrlFileName)> DictTbpTxtAndCtrlName { get; set; }
+        public Dictionary<string, (string Tbp, string Dgv)> DictTbpTxtAndCtrlName { get; set; }
         private DataGridView_Ex Dgv { get; set; }
         private int SelColIndex { get; set; } = -1;
         private bool HasChangedClrAndTrans_FocusObj { get; set; } = false;

@@ -3,7 +3,7 @@ namespace AttributeInfoManagement
   using System;
   using System.Windows.Forms;
 
-  using Autodesk.AutoCAD.ApplicationServices.Core;
+  using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
   /// <summary>
   /// Lets WinForms dialogs take AutoCAD's main window as their owner.

@@ -2655,7 +2655,7 @@ namespace AttributeInfoManagement
 
             // If this constructor throws, the restore on the next line is skipped and the current
             // directory stays at the DLL folder.
-            ArkLic = new QualaRa(Define.ProductCode_Lic, QualaRa.EPkgType.Pro, Define.TrialSpan);
+            ArkLic = new QualaRa(Define.ProductCode_Lic, QualaRa.EPkgType.Ark_Civil, Define.TrialSpan);
 
             System.IO.Directory.SetCurrentDirectory(savedDir); // CurrentDirectoryをautocadの場所に戻す
         }

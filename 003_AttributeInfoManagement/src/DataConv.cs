@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using static AttributeInfoManagement.Data;
+using AttributeInfoManagement.Data;
 using static AttributeInfoManagement.Data.AssignCondData;
 using static AttributeInfoManagement.Data.CtrlData;
 using static AttributeInfoManagement.Data.LstSheetData;
@@ -1705,7 +1705,7 @@ namespace AttributeInfoManagement
 
                         // Re-assignment data accepts only manual property definitions. Any other
                         // definition type is forced to text and logged.
-                        if (bIsReasgData && tplSheetData.DefType != TplSheetData.DEF_TYPE.ManualDef)
+                        if (bIsReasgData && tplSheetData.DefType != TplSheetData.DEF_TYPE.Manual)
                         {
                             tplSheetData.DataType = TplSheetData.DATA_TYPE.Text;
 
@@ -1844,7 +1844,7 @@ namespace AttributeInfoManagement
                         // is unique are added. Any other column is logged and dropped.
                         if (valueMem > 0)
                         {
-                            if(bIsReasgData && tplSheetData.DefType != TplSheetData.DEF_TYPE.ManualDef)
+                            if(bIsReasgData && tplSheetData.DefType != TplSheetData.DEF_TYPE.Manual)
                             {
                                 tplSheetData.DataType = TplSheetData.DATA_TYPE.Text;
 

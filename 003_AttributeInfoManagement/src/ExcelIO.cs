@@ -368,7 +368,7 @@ namespace AttributeInfoManagement
             {
                 try
                 {
-                    excelApp = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    excelApp = new Application();
                     excelApp.Visible = false; //Excelを表示しない
                     excelApp.DisplayAlerts = false;
                     workbooks = excelApp.Workbooks;
@@ -470,7 +470,7 @@ namespace AttributeInfoManagement
             {
                 try
                 {
-                    excelApp = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    excelApp = new Application();
                     excelApp.Visible = false; //Excelを表示しない
                     excelApp.DisplayAlerts = false;
                     workbooks = excelApp.Workbooks;
@@ -839,7 +839,7 @@ namespace AttributeInfoManagement
             {
                 try
                 {
-                    excelApp = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    excelApp = new Application();
                     excelApp.Visible = false; //Excelを表示しない
                     excelApp.DisplayAlerts = false;
                 }
@@ -1369,7 +1369,7 @@ namespace AttributeInfoManagement
                 }
                 try
                 {
-                    excelApp = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    excelApp = new Application();
                     excelApp.Visible = false; //Excelを表示しない
                     excelApp.DisplayAlerts = false;
                 }
@@ -1502,7 +1502,7 @@ namespace AttributeInfoManagement
                 }
                 try
                 {
-                    excelApp = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    excelApp = new Application();
                     excelApp.Visible = false; //Excelを表示しない
                     excelApp.DisplayAlerts = false;
                 }
@@ -1810,7 +1810,7 @@ namespace AttributeInfoManagement
             Sheets sheets = null;
             try
             {
-                excelApp = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                excelApp = new Application();
                 excelApp.Visible = false; //Excelを表示しない
                 excelApp.DisplayAlerts = false;
                 workbooks = excelApp.Workbooks;
@@ -2013,7 +2013,7 @@ namespace AttributeInfoManagement
 
             try
             {
-                excelApp = (Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                excelApp = new Application();
                 excelApp.Visible = false; //Excelを表示しない
                 excelApp.DisplayAlerts = false;
                 workbooks = excelApp.Workbooks;

@@ -980,10 +980,8 @@ namespace AttributeInfoManagement
                             dictSheetAndDatas.Add(ctrlData.GrpName,
                                 (strDatas, ExcelIO.SHEET_TYPE.AssignCond_ProSetDef));
                             break;
-                        case CtrlData.ASSIGN_COND_TYPE.None:
-                        case CtrlData.ASSIGN_COND_TYPE.Select:
                         default:
-                            // Groups with no assignment or a selection assignment get no sheet and
+                            // Any other assignment type gets no sheet and
                             // no CondSheetName change. The progress count still advances in
                             // finally.
                             continue;

@@ -96,7 +96,7 @@ namespace AttributeInfoManagement
                 this.Dt_ObjType.Rows.Add(dr);
 
                 AssignCondData.OBJ_TYPE checkObjType = AssignCondData.ConvertObjType(xmlData, strObjTypeName);
-                List<string> lstTargetProSetDef = AssignCondData.GetTargetObj_ProSetDef(checkObjType);
+                List<string> lstTargetProSetDef = AssignCondData.GetTargetObj_ProSetDef(checkObjType).ToList();
                 foreach (string targetProSetDef in lstTargetProSetDef)
                 {
                     // Maps each property set definition filter name to the object type name shown
@@ -238,9 +238,9 @@ namespace AttributeInfoManagement
                 // cmb_ProSetDef_SelectedIndexChanged. That handler refills cmb_ProDef and sets
                 // which grid rows are read-only.
                 this.cmb_ProSetDef.SelectedIndex =
-                                this.cmb_ProSetDef.Items.IndexOf(TargetCtrl.AssignCondDefInfo.propSetDefName);
+                                this.cmb_ProSetDef.Items.IndexOf(TargetCtrl.AssignCondDefInfo.strProSetDef);
                 this.cmb_ProDef.SelectedIndex =
-                                this.cmb_ProDef.Items.IndexOf(TargetCtrl.AssignCondDefInfo.proDefName);
+                                this.cmb_ProDef.Items.IndexOf(TargetCtrl.AssignCondDefInfo.strPropDef);
 
                 if (TargetCtrl.DictAttrTypeAndCondDatas != null && TargetCtrl.DictAttrTypeAndCondDatas.Count > 0 &&
                      TargetCtrl.DictAttrTypeAndCondDatas.First().Value.Count > 0)

@@ -157,5 +157,13 @@ namespace AttributeInfoManagement
         /// 優先度を入れるための番号（エラーメッセージ、ファイルごと等）を取得および設定するプロパティ
         /// </summary>
         public int ConfirmatKey { get; set; } = 2;
+
+        /// <summary>
+        /// 優先度の番号（ConfirmatKey）：確認ファイルの修正内容は、同じファイルの他のログ（既定値 2）より先に出力する
+        /// </summary>
+        public enum CONFIRMAT_KEY
+        {
+            ConfirmationFileChange = 1
+        }
     }
 }

@@ -15,11 +15,7 @@ using AttributeInfoManagement.Data;
 using System.Xml.Serialization;
 using System.ComponentModel;
 
-using Common;
-using PubDefine = Common.PubDefine;
-using FilePath = Common.FilePath;
-using LogMethod = Common.LogMethod;
-using Log = Common.Log;
+using static AttributeInfoManagement.Common;
 
 using Define = AttributeInfoManagement.MngDefs.Define;
 

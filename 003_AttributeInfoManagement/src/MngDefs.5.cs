@@ -406,7 +406,7 @@ namespace AttributeInfoManagement
                                 // 該当オブジェクトタイプに合わせた
                                 // ターゲットオブジェクトタイプリスト
                                 List<string> strTargetObjs =
-                                    AssignCondData.GetTargetObj_ProSetDef(objType);
+                                    AssignCondData.GetTargetObj_ProSetDef(objType).ToList();
                                 foreach (string strTargetObj in strTargetObjs)
                                 {
                                     // Add throws on a repeated key, so the same condition value
@@ -883,7 +883,7 @@ namespace AttributeInfoManagement
                                 // 該当オブジェクトタイプに合わせた
                                 // ターゲットオブジェクトタイプリスト
                                 List<string> strTargetObjs =
-                                    AssignCondData.GetTargetObj_ProSetDef(objType);
+                                    AssignCondData.GetTargetObj_ProSetDef(objType).ToList();
                                 foreach (string strTargetObj in strTargetObjs)
                                 {
                                     dictProDatasAndRowNum.Add(

@@ -4,20 +4,12 @@ using Autodesk.Aec.PropertyData.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using AttributeInfoManagement.CommandJigUtils;
 using AttributeInfoManagement.Data;
-using AttributeInfoManagement.Datas;
-using AttributeInfoManagement.Datas.Container;
 using System.Collections.Generic;
 using System.Linq;
 using static AttributeInfoManagement.Common;
-using static AttributeInfoManagement.Common.EnumUtils;
-using static AttributeInfoManagement.Common.Log;
 using static AttributeInfoManagement.Data.AssignCondData;
-using static AttributeInfoManagement.Data.AssignCondData.ASSIGN_PROP;
-using static AttributeInfoManagement.Data.AssignCondData.COND_TYPE;
 using static AttributeInfoManagement.Data.TplSheetData;
-using static AttributeInfoManagement.MngItemDef;
 
 namespace AttributeInfoManagement
 {

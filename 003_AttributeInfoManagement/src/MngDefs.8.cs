@@ -175,7 +175,7 @@ namespace AttributeInfoManagement
         /// <summary>
         /// Constants and cached lists that are shared inside MngDefs.
         /// </summary>
-        private static class Define
+        internal static class Define
         {
             /// <summary>
             /// プロパティセットが存在しない場合の文字列。XMLにも記載

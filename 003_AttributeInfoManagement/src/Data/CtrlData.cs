@@ -33,7 +33,7 @@ namespace AttributeInfoManagement.Data
         /// </summary>
         public Dictionary<string, (List<TplSheetData> lstData, (int, int) result)> DictTplSheetAndData { get; set; } = null;
         public ASSIGN_COND_TYPE AssignCondType { get; set; } = ASSIGN_COND_TYPE.Lyr;
-        public (string strAssignPath, string strAssignSheetName) AssignCondDefInfo { get; set; } = ("", "");
+        public (string strProSetDef, string strPropDef) AssignCondDefInfo { get; set; } = ("", "");
         public Dictionary<string, List<AssignCondData>> DictAttrTypeAndCondDatas { get; set; } = null;
         public int RowNum { get; set; } = 0;
 

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// The plug-ins and their hosts keep static state (the open drawing or model, the registry): one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Program.Tests
+{
+    /// <summary>Drives the dialogs that a command opens, in-process, as a user would.</summary>
+    public static class Dialogs
+    {
+        /// <summary>The text of a message box (Mono's MessageBoxForm); null for any other form.</summary>
+        public static string MessageText(Form form) =>
+            form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string;
+
+        /// <summary>The control of that name anywhere in the form.</summary>
+        public static T Find<T>(Control root, string name) where T : Control =>
+            root.Controls.Find(name, true).OfType<T>().First();
+
+        /// <summary>Clicks the button whose text is <paramref name="text"/> (a message box's "OK", "Yes", "No", "Cancel").</summary>
+        public static void Click(Control root, string text)
+        {
+            Button button = All(root).OfType<Button>().First(b => b.Text == text);
+            button.PerformClick();
+        }
+
+        static IEnumerable<Control> All(Control root) =>
+            root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        /// <summary>
+        /// Runs <paramref name="action"/>; each form that opens meanwhile is handed once to <paramref name="handle"/>.
+        /// Returns the texts of the message boxes seen, in order. A dialog left open past the deadline is closed, and the test fails.
+        /// </summary>
+        public static List<string> Run(Action action, Action<Form> handle, int deadlineSeconds = 120)
+        {
+            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            var messages = new List<string>();
+            var watch = Stopwatch.StartNew();
+            bool bTimedOut = false;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (watch.Elapsed.TotalSeconds > deadlineSeconds && form.Modal)
+                    {
+                        bTimedOut = true;
+                        form.Close();
+                        continue;
+                    }
+                    if (!form.Visible || !seen.Add(form)) continue;
+                    string msg = MessageText(form);
+                    if (msg != null) messages.Add(msg);
+                    handle(form);
+                }
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Stop(); timer.Dispose(); }
+            Assert.False(bTimedOut, "a dialog stayed open: " + string.Join(" / ", messages));
+            return messages;
+        }
+    }
+}
