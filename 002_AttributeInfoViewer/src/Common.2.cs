@@ -385,7 +385,7 @@ namespace AttributeInfoViewer
             }
             try
             {
-                Process.Start(new ProcessStartInfo(strTarget) { UseShellExecute = true });
+                StartShell(strTarget);
             }
             catch
             {
@@ -393,6 +393,16 @@ namespace AttributeInfoViewer
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// ファイル・フォルダー・URLを関連付けられたアプリケーションで開く（MonoはLinuxでシェル実行ができないため、xdg-openに渡す）
+        /// </summary>
+        public static void StartShell(string strTarget)
+        {
+            Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                ? new ProcessStartInfo("xdg-open", "\"" + strTarget + "\"")
+                : new ProcessStartInfo(strTarget) { UseShellExecute = true });
         }
         #endregion
     }

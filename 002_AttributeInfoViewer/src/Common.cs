@@ -45,9 +45,9 @@ namespace AttributeInfoViewer
             }
 
             /// <summary>
-            /// 属性情報ファイルのシートのデータ開始位置（行, 列）
+            /// 属性情報ファイルのシートのデータ開始位置（行, 列）。見出し行はその1行上（AutoCAD版と同じ）
             /// </summary>
-            public static (int intRowIndexFirst, int intColIndexFirst) InfoSheetFirst { get; } = (1, 1);
+            public static (int intRowIndexFirst, int intColIndexFirst) InfoSheetFirst { get; } = (2, 1);
         }
 
         /// <summary>

@@ -8,6 +8,30 @@ namespace AttributeInfoViewer
     internal class DataGridView_Ex : DataGridView
     {
         /// <summary>
+        /// 行コレクション：値の配列から行を追加するときは、値を設定した行を追加する
+        /// （Monoは空の行を追加してから値を設定するため、追加中の値がCellValueChangedで編集として処理される）
+        /// </summary>
+        private class RowCollection : DataGridViewRowCollection
+        {
+            public RowCollection(DataGridView dgv) : base(dgv) { }
+
+            public override int Add(params object[] values)
+            {
+                DataGridViewRow row = (DataGridViewRow)DataGridView.RowTemplate.Clone();
+                row.CreateCells(DataGridView, values);
+                return Add(row);
+            }
+        }
+
+        /// <summary>
+        /// 行コレクションを作成する
+        /// </summary>
+        protected override DataGridViewRowCollection CreateRowsInstance()
+        {
+            return new RowCollection(this);
+        }
+
+        /// <summary>
         /// 指定したプロパティの状態によってスクロールバーを取得する
         /// </summary>
         /// <param name="horizontal"></param>

@@ -740,6 +740,7 @@ namespace AttributeInfoViewer
             this.chk_NumIndexing.TabIndex = 0;
             this.chk_NumIndexing.Text = "数値のインデックス化";
             this.chk_NumIndexing.UseVisualStyleBackColor = true;
+            this.chk_NumIndexing.CheckedChanged += new System.EventHandler(this.chk_NumIndexing_CheckedChanged);
             // 
             // FormCreateClrIdx
             // 

@@ -113,8 +113,8 @@ namespace AttributeInfoViewer
                     return;
                 }
 
-                // Stays empty when the settings file is missing, cannot be read, or has no rows,
-                // so the edit dialog opens with no saved settings.
+                // Stays empty when the settings file is missing or has no rows, so the edit dialog
+                // opens with no saved settings.
                 List<LnkInfoData> lnkInfoDatas = new List<LnkInfoData>();
 
                 //リンク設定ファイルがある場合は
@@ -135,11 +135,10 @@ namespace AttributeInfoViewer
                         {
                             //失敗した場合は、エラーを表示し処理を終了します。
                             Common.ShowErrMsg(resultMsg, this);
+                            return;
                         }
                         else if (convLnkInfoDatas != null && convLnkInfoDatas.Count > 0)
                         {
-                            // A read or conversion failure is shown but does not stop the run; the
-                            // user can still edit the settings from scratch.
                             lnkInfoDatas = convLnkInfoDatas;
                         }
 

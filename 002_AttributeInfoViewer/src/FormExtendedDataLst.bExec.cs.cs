@@ -1178,9 +1178,9 @@ namespace AttributeInfoViewer
                             continue;
                         }
 
-                        // The information set's name must also be a column header on the key-list
-                        // sheet.
-                        var intinfoProIdx = lstTplDatas_Lst.FindIndex(i => i.ProName == strProSetName);
+                        // The information set's key-list property name (the set name without the
+                        // group) must also be a column header on the key-list sheet.
+                        var intinfoProIdx = lstTplDatas_Lst.FindIndex(i => i.ProName == Common.GetLstProName(xmlData, strProSetName, strGrpName));
                         if (intinfoProIdx < 0)
                         {
                             lstAllLogs.Add(new Log()

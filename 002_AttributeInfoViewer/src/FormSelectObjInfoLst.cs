@@ -319,6 +319,9 @@ namespace AttributeInfoViewer
 
                 if (dgv_SelectObjs.SelectedRows.Count <= 0)
                     return;
+                // Monoでは閉じる時、オーナーを外した後にも一覧が選択をやり直して通知する（表示する属性情報はもう無い）
+                if (Owner == null)
+                    return;
 
                 // Column 0 of the selected row holds the object key used in the dictionary.
                 SetInfoList(dgv_SelectObjs[0, dgv_SelectObjs.SelectedRows[0].Index].Value.ToString());

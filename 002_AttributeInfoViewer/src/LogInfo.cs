@@ -342,7 +342,7 @@ namespace AttributeInfoViewer
             {
                 // Starting a file path opens it in the program associated with its extension, not
                 // as an executable.
-                Process.Start(strLogPath);
+                Common.StartShell(strLogPath);
             }
         }
 

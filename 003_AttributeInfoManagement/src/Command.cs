@@ -2183,7 +2183,7 @@ namespace AttributeInfoManagement
                                     // XML delimiter and the property name.
                                     string strProSheetName = grp + xmlData.Delimiter.ProSetDef + proName;
                                     checkSheet = dictBookData.FirstOrDefault(p => p.Key == grp + xmlData.Delimiter.ProSetDef + proName);
-                                    if (!DataConv.CheckCheckFileFormat(xmlData, checkSheet.Value, out firstData, out strErrMsg, strDocPath))
+                                    if (checkSheet.Value != null && !DataConv.CheckCheckFileFormat(xmlData, checkSheet.Value, out firstData, out strErrMsg, strDocPath))
                                     {
                                         dictGrpAndImportFilePath.TryGetValue(grp, out string importFileName);
                                         logs.Add(new Log()
@@ -2371,6 +2371,14 @@ namespace AttributeInfoManagement
                             }
                         }
 
+                        // 対象レイヤロック解除
+                        if (!Common.UnlockLyr(db, out lstLyrNames, out strErrMsg))
+                        {
+                            logs.Add(new Log() { ErrMsg = strErrMsg });
+                            bReturn = true;
+                            return;
+                        }
+
                         DictionaryPropertySetDefinitions dictPropSetDefs = new DictionaryPropertySetDefinitions(db); // 全プロパティセット定義一覧(申請)
 
                         /********** プロパティセット定義の削除 ***********/
@@ -2554,8 +2562,8 @@ namespace AttributeInfoManagement
                         }
                     }
                 }
-                catch
-                {
+                catch (Exception exDbgI9)
+                { System.IO.File.WriteAllText("/tmp/i9/ex.txt", exDbgI9.ToString());
                     Common.ShowErrMsg("Ark-Navisでの修正反映コマンド実行中にエラーが発生しました。", c3dMainWin, "Ark-Civil");
                     Cursor.Current = Cursors.WaitCursor;
                     // The catch shows the error directly, so the log for this run is not written.

@@ -142,7 +142,7 @@ namespace AttributeInfoManagement
         /// </summary>
         public static string GetFilePathInExeDir(string strFileName)
         {
-            return Path.Combine(Path.GetDirectoryName(typeof(Common).Assembly.Location), strFileName);
+            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(Common).Assembly.EscapedCodeBase).LocalPath), strFileName);
         }
 
         /// <summary>

@@ -440,12 +440,14 @@ namespace AttributeInfoManagement
 
             #region タイトル列
             object objTargetDwg = objDatas[tFirst.row, tFirst.col];
+            // 再付与データのコントロールファイルは対象DWGファイル名が「*」（Navisworks版の再付与データ出力が書く）
+            bIsReasgData = objTargetDwg != null && objTargetDwg.ToString() == "*";
             if (objTargetDwg == null || Common.IsNullOrEmpty(objTargetDwg))
             {
                 log = new Log() { CorrectForm = Log.CORRECT_FORM.CreateCtrl, FileType = Log.FILE_TYPE.Ctrl, RowNum = tFirst.row, ErrMsg = "対象DWGファイル名が空欄です。" };
                 logs.Add(log);
             }
-            else
+            else if (!bIsReasgData)
             {
                 if (!Common.CheckPathChar(objTargetDwg.ToString(), out strErrMsg, false, true))
                 {
@@ -561,9 +563,6 @@ namespace AttributeInfoManagement
                     if (objGrpName == null || Common.IsNullOrEmpty(objGrpName))
                     {
                         log = new Log() { CorrectForm = Log.CORRECT_FORM.CreateCtrl, FileType = Log.FILE_TYPE.Ctrl, RowNum = row, ErrMsg = "グループ名が空欄です。" };
-                        // bIsReasgData is still false here, because this method only ever sets it
-                        // to false. The correction-form text is therefore added as for a
-                        // non-re-assignment file.
                         LogMethod.AddCorrectFormToErrMsg(log, bIsReasgData);
                         logs.Add(log);
                     }

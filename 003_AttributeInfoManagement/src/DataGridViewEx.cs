@@ -51,6 +51,8 @@ namespace AttributeInfoManagement
 
         public void ChangeLastColWidth()
         {
+            // Mono clears the rows after the columns when the grid is disposed: no column, nothing to fit.
+            if (ColumnCount < 1) return;
             // 最後のカラムを文字列に合わせた幅に変更
             var column = Columns[this.ColumnCount - 1];
             // Columns not in Fill mode are left as they are.

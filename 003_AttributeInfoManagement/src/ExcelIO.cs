@@ -45,8 +45,8 @@ namespace AttributeInfoManagement
             public const string strErrMsg_ExcelAppStart = "Excelアプリケーションの起動に失敗しました。";
 
 
-            /// <summary>Excelファイルのオープン・保存時に使用するパスワード</summary>
-            public const string strPass = "PASSWORD_PLACEHOLDER";
+            /// <summary>Excelファイルのオープン・保存時に使用するパスワード（Navisworks版と同じ）</summary>
+            public const string strPass = "<WORKBOOK_PASSWORD>";
         }
 
         /// <summary>

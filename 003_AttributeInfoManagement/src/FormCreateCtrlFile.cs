@@ -1907,7 +1907,8 @@ namespace AttributeInfoManagement
             {
                 foreach (LstSheetData d in SelCtrlData.LstSheetDatas)
                 {
-                    dgv_AttrTypeInfo.Rows.Add(new object[] { d.AttrType, d.BranchNum.ToString() });
+                    // The grid has the one column 属性種別: .NET drops the values past it, Mono throws for them.
+                    dgv_AttrTypeInfo.Rows.Add(d.AttrType);
                 }
             }
             dgv_AttrTypeInfo.ChangeLastColWidth();

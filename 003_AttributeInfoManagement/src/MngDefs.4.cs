@@ -431,11 +431,9 @@ namespace AttributeInfoManagement
 							rowInfoSheeNum <= arrValInfoSheet.GetLength(0);
 							rowInfoSheeNum++
 						) {
-							// The handle comes from the reassignment table at the same row index,
-							// not from the value sheet. Both tables must stay row-aligned, or
-							// values land on the wrong object.
+							// The handle comes from the first column of this attribute sheet's row.
 							object objVal_reasgLstRow =
-								ctrlData.LstInfoSheet_Reasg[
+								arrValInfoSheet[
 									rowInfoSheeNum,
 									Common.PubDefine.InfoSheetFirst.Item2
 								];

@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD (Autodesk.AutoCAD.Windows): a window wraps a WinForms form (its handle, location
-// and size), and a palette set is a plain form holding its controls, one tab each.
+// and size), and a palette set is a plain form holding its controls, one tab each (its close button hides it).
 using System;
 using System.Windows.Forms;
 
@@ -53,6 +53,8 @@ namespace Autodesk.AutoCAD.Windows
         public PaletteSet(string name) : base(new Form { Text = name, ShowInTaskbar = false })
         {
             Form.Controls.Add(Tabs);
+            // 閉じるボタンはパレットセットを隠すだけ(破棄しない)
+            Form.FormClosing += (s, e) => { e.Cancel = true; Form.Hide(); };
         }
 
         public int Count => Tabs.TabPages.Count;

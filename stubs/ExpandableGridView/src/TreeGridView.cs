@@ -43,6 +43,24 @@ namespace TreeGridView
             base.OnCellMouseClick(e);
         }
 
+        /// <summary>
+        /// 読み取り専用の列のセルの読み取り専用を解除した時は、Windowsのグリッドと同じく、列の読み取り専用を解除して
+        /// 列の他のセルを読み取り専用にする（Monoのグリッドは列の読み取り専用を優先し、そのセルを編集できない）
+        /// </summary>
+        protected override void OnCellStateChanged(DataGridViewCellStateChangedEventArgs e)
+        {
+            DataGridViewCell cell = e.Cell;
+            if (!cell.ReadOnly && cell.RowIndex >= 0 && cell.OwningColumn != null && cell.OwningColumn.ReadOnly)
+            {
+                cell.OwningColumn.ReadOnly = false;
+                foreach (DataGridViewRow row in Rows)
+                {
+                    if (row.Index != cell.RowIndex) row.Cells[cell.ColumnIndex].ReadOnly = true;
+                }
+            }
+            base.OnCellStateChanged(e);
+        }
+
         protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             base.OnCellPainting(e);

@@ -1,13 +1,17 @@
 // Stand-in for Navisworks loading a plug-in: NavisHost.exe PLUGIN.dll MODEL opens the model, loads the plug-in's
-// [Plugin] classes, calls each EventWatcherPlugin.OnLoaded, runs the WinForms message loop with the main window, and
-// reads command ids (the plug-in's [Command] ids, ID_Button_...) from stdin at a prompt; each is run by
-// CommandHandlerPlugin.ExecuteCommand on the UI thread. QUIT (or the end of the input) calls OnUnloading and ends.
+// [Plugin] classes, shows the main window, calls each EventWatcherPlugin.OnLoaded, and reads command ids (the plug-in's
+// [Command] ids, ID_Button_...) from stdin at a prompt; each is run by CommandHandlerPlugin.ExecuteCommand on this STA
+// thread, which keeps processing messages between commands. QUIT (or the end of the input) calls OnUnloading and ends.
+// Each form that opens prints its title, text and buttons; while a modal one is open, a line of stdin clicks its button
+// (or check box) of that text (at the end of input it is closed).
 // PluginHost does the same in-process for tests: OpenModel, LoadPlugin, OnLoaded, ExecuteCommand, OnUnloading.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Autodesk.Navisworks.Api;
@@ -86,6 +90,8 @@ namespace NavisHost
                 Console.Error.WriteLine("使い方: NavisHost.exe PLUGIN.dll MODEL");
                 return 2;
             }
+            // 日本語を、ロケールによらず UTF-8 で出す
+            Console.OutputEncoding = new UTF8Encoding(false);
             var host = new PluginHost();
             if (!host.OpenModel(args[1]))
             {
@@ -94,41 +100,74 @@ namespace NavisHost
             }
             host.LoadPlugin(args[0]);
 
-            var mainWindow = (Form)Autodesk.Navisworks.Api.Application.Gui.MainWindow;
-            bool bIsUnloaded = false;
-            mainWindow.Shown += (s, e) =>
+            // 標準入力は別スレッドで読み、待つ間もメッセージを処理する
+            BlockingCollection<string> lines = new BlockingCollection<string>();
+            new Thread(() =>
             {
-                host.OnLoaded();
-                new Thread(() =>
+                string line;
+                while ((line = Console.ReadLine()) != null) lines.Add(line);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+            AnswerDialogs(lines);
+
+            ((Form)Autodesk.Navisworks.Api.Application.Gui.MainWindow).Show();
+            host.OnLoaded();
+            Console.WriteLine("コマンド一覧: " + string.Join(", ", host.CommandIds) + ", QUIT");
+            while (true)
+            {
+                Console.Write("コマンドID: ");
+                string input;
+                while (!lines.TryTake(out input, 20))
                 {
-                    host.ReadCommands(Console.In, Console.Out, mainWindow);
-                    mainWindow.Invoke(new Action(() => { host.OnUnloading(); bIsUnloaded = true; mainWindow.Close(); }));
-                }) { IsBackground = true }.Start();
-            };
-            System.Windows.Forms.Application.Run(mainWindow);
-            if (!bIsUnloaded) host.OnUnloading();
+                    if (lines.IsCompleted) break;
+                    System.Windows.Forms.Application.DoEvents();
+                }
+                input = input?.Trim() ?? "QUIT";
+                if (Console.IsInputRedirected) Console.WriteLine(input);
+                if (input.Equals("QUIT", StringComparison.OrdinalIgnoreCase)) break;
+                if (input.Length == 0) continue;
+                try { host.ExecuteCommand(input); }
+                catch (Exception ex) { Console.WriteLine(ex.Message); }
+            }
+            host.OnUnloading();
             return 0;
         }
 
         /// <summary>
-        /// プロンプトでコマンドIDを読み、UIスレッドで実行する（QUIT か入力の終わりまで）
+        /// 開いたフォームのタイトル・文字・ボタンを出し、開いているモーダル ダイアログでは標準入力の一行と同じ文字のボタンを押す
         /// </summary>
-        private void ReadCommands(TextReader input, TextWriter output, Control ui)
+        private static void AnswerDialogs(BlockingCollection<string> lines)
         {
-            output.WriteLine("コマンド一覧: " + string.Join(", ", CommandIds) + ", QUIT");
-            while (true)
+            HashSet<Form> seen = new HashSet<Form>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
             {
-                output.Write("コマンドID: ");
-                output.Flush();
-                string strLine = input.ReadLine()?.Trim();
-                if (strLine == null || strLine.Equals("QUIT", StringComparison.OrdinalIgnoreCase)) return;
-                if (strLine.Length == 0) continue;
-                ui.Invoke(new Action(() =>
+                List<Form> forms = System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                foreach (Form form in forms.Where(seen.Add))
                 {
-                    try { ExecuteCommand(strLine); }
-                    catch (Exception ex) { output.WriteLine(ex.Message); }
-                }));
-            }
+                    // メッセージ ボックス(Mono の MessageBoxForm)は本文、他のフォームはラベルの文字
+                    string text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string
+                        ?? string.Join(" ", All(form).OfType<Label>().Select(l => l.Text));
+                    Console.WriteLine($"\n[{form.Text}] {text} ({string.Join(" / ", All(form).OfType<ButtonBase>().Select(b => b is CheckBox c ? (c.Checked ? "[x] " : "[ ] ") + b.Text : b.Text))})");
+                }
+                Form dialog = forms.LastOrDefault(f => f.Modal);
+                if (dialog == null) return;
+                if (!lines.TryTake(out string input))
+                {
+                    // 入力が終わっていれば、答えのないダイアログは閉じる
+                    if (lines.IsCompleted) dialog.Close();
+                    return;
+                }
+                Console.WriteLine("> " + input);
+                ButtonBase button = All(dialog).OfType<ButtonBase>().FirstOrDefault(b => b.Text == input.Trim());
+                if (button is CheckBox box) box.Checked = !box.Checked;
+                else if (button is Button btn) btn.PerformClick();
+                else Console.WriteLine($"ボタン \"{input.Trim()}\" はありません。");
+            };
+            timer.Start();
         }
+
+        private static IEnumerable<Control> All(Control root) =>
+            root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 }

@@ -2,7 +2,9 @@
 //
 // Opening a drawing (XML, root <Drawing>, written by the AutoCAD stand-in) gives one Model: its root item is the file
 // (DisplayName = file name) and each <Entity> is a child item (DisplayName = ClassDisplayName = Type) with categories
-//   "Item"  (LcOaNode): LcOaSceneBaseUserName = Type, LcOaSceneBaseClassUserName = Type, LcOaNodeLayer = Layer,
+//   "Item"  (LcOaNode): LcOaSceneBaseUserName = Type, LcOaSceneBaseClassUserName = the class name Navisworks gives the
+//                       Type (LINE 線分, LWPOLYLINE ポリライン, POINT 点, 3DSOLID 3D ソリッド, 3DFACE 3Ｄ 面, INSERT Insert,
+//                       AECC_TIN_SURFACE Tin Surface; any other Type as it is), LcOaNodeLayer = Layer,
 //                       LcOaNodeSourceFile = drawing file name;
 //   "エンティティハンドル" (LcOaEntityHandle): LcOaNat64AttributeValue "値" = Handle;
 //   one category per <PropertySet Definition="D"> (Name = DisplayName = D), one property per <Value Property="P">
@@ -81,7 +83,7 @@ namespace Autodesk.Navisworks.Api.Data
             {
                 string strType = (string)e.Attribute("Type");
                 var item = new ModelItem(root, strType, strType);
-                AddItemCategory(item, strType, strType, (string)e.Attribute("Layer"), strFileName);
+                AddItemCategory(item, strType, DictTypeAndClassName.TryGetValue(strType, out string strClass) ? strClass : strType, (string)e.Attribute("Layer"), strFileName);
                 var handle = new PropertyCategory("LcOaEntityHandle", "エンティティハンドル");
                 handle.Add(new DataProperty("LcOaNat64AttributeValue", "値", VariantData.FromDisplayString((string)e.Attribute("Handle"))));
                 item.PropertyCategories.List.Add(handle);
@@ -99,6 +101,15 @@ namespace Autodesk.Navisworks.Api.Data
             }
             return new Model(Path.GetFullPath(path), root);
         }
+
+        /// <summary>
+        /// DXF名と、Navisworksがそのオブジェクトに示すクラス名（ないものはDXF名のまま）
+        /// </summary>
+        private static readonly Dictionary<string, string> DictTypeAndClassName = new Dictionary<string, string>
+        {
+            ["LINE"] = "線分", ["LWPOLYLINE"] = "ポリライン", ["POINT"] = "点", ["3DSOLID"] = "3D ソリッド",
+            ["3DFACE"] = "3Ｄ 面", ["INSERT"] = "Insert", ["AECC_TIN_SURFACE"] = "Tin Surface",
+        };
 
         private static void AddItemCategory(ModelItem item, string name, string type, string layer, string sourceFile)
         {

@@ -18,6 +18,9 @@ namespace Program.Tests.Acad
     {
         static bool bLoaded;
 
+        /// <summary>What the plug-in's start (its Initialize, at the first load) printed on the command line.</summary>
+        public static string StartOutput { get; private set; }
+
         /// <summary>The host's folder (the sample drawing lies there).</summary>
         public static string HostDir => Path.GetDirectoryName(new Uri(typeof(Host).Assembly.CodeBase).LocalPath);
 
@@ -47,8 +50,8 @@ namespace Program.Tests.Acad
             if (!bLoaded)
             {
                 SeedAutoCheckIn(false);
-                Dialogs.Run(() => Host.Load(typeof(Command).Assembly), form => Dialogs.Click(form, "OK"));
                 bLoaded = true;
+                StartOutput = Capture(() => Dialogs.Run(() => Host.Load(typeof(Command).Assembly), form => Dialogs.Click(form, "OK"))).Output;
             }
             return doc;
         }
@@ -61,15 +64,17 @@ namespace Program.Tests.Acad
             typeof(Command).GetProperty("InvalidLic", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, !bLicensed);
 
         /// <summary>Runs a command; each dialog it opens goes to <paramref name="handle"/>. Returns the message boxes' texts and what the command line printed.</summary>
-        public static (List<string> Messages, string Output) Run(string command, Action<Form> handle)
+        public static (List<string> Messages, string Output) Run(string command, Action<Form> handle) =>
+            Capture(() => Dialogs.Run(() => Host.Run(command), handle));
+
+        static (T Result, string Output) Capture<T>(Func<T> action)
         {
             TextWriter stdout = Console.Out;
             var output = new StringWriter();
             Console.SetOut(output);
             try
             {
-                List<string> messages = Dialogs.Run(() => Host.Run(command), handle);
-                return (messages, output.ToString());
+                return (action(), output.ToString());
             }
             finally
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using AttributeInfoViewer;
 using Autodesk.Navisworks.Api;
@@ -18,7 +19,7 @@ namespace Program.Tests.Navis
     {
         static PluginHost host;
 
-        /// <summary>The host's folder (the sample model lies there).</summary>
+        /// <summary>The host's folder (the sample model lies in its NavisSample folder).</summary>
         public static string HostDir => Path.GetDirectoryName(new Uri(typeof(PluginHost).Assembly.CodeBase).LocalPath);
 
         /// <summary>A copy of the sample model in a folder of its own.</summary>
@@ -27,7 +28,7 @@ namespace Program.Tests.Navis
             string dir = Path.Combine(Path.GetTempPath(), "navis-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, "sample.dwg");
-            File.Copy(Path.Combine(HostDir, "sample.dwg"), path);
+            File.Copy(Path.Combine(HostDir, "NavisSample", "sample.dwg"), path);
             return path;
         }
 
@@ -44,7 +45,10 @@ namespace Program.Tests.Navis
             }
         }
 
-        /// <summary>Opens the model (null: none) and loads the plug-in the first time.</summary>
+        /// <summary>The message boxes' texts of the plug-in's start (OnLoaded, at the first load).</summary>
+        public static List<string> StartMessages { get; private set; }
+
+        /// <summary>Opens the model (null: none, as Navisworks starts) and loads the plug-in the first time (its start answered with OK).</summary>
         public static PluginHost Open(string model)
         {
             if (host == null)
@@ -52,11 +56,16 @@ namespace Program.Tests.Navis
                 SeedSettings(false, true);
                 host = new PluginHost();
                 host.LoadPlugin(typeof(Command).Assembly);
-                Dialogs.Run(host.OnLoaded, form => Dialogs.Click(form, "OK"));
+                StartMessages = Start(form => Dialogs.Click(form, "OK"));
             }
             if (model != null) host.OpenModel(model);
+            else ((System.Collections.IList)typeof(Autodesk.Navisworks.Api.DocumentParts.DocumentModels)
+                .GetField("List", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host.Document.Models)).Clear();
             return host;
         }
+
+        /// <summary>Runs the plug-in's start (OnLoaded) again as the host does, until it ends. Returns the message boxes' texts.</summary>
+        public static List<string> Start(Action<Form> handle) => Dialogs.Run(() => Pumped(host.OnLoaded), handle);
 
         /// <summary>
         /// Sets the licence state that a successful check-in leaves (true) or that a failed one leaves (false).
@@ -65,8 +74,34 @@ namespace Program.Tests.Navis
         public static void SetLicensed(bool bLicensed) =>
             typeof(Command).GetProperty("InvalidLic", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, !bLicensed);
 
-        /// <summary>Runs a ribbon command; each dialog it opens goes to <paramref name="handle"/>. Returns the message boxes' texts.</summary>
+        /// <summary>Runs a ribbon command until it ends; each dialog it opens goes to <paramref name="handle"/>. Returns the message boxes' texts.</summary>
         public static List<string> Run(string commandId, Action<Form> handle) =>
-            Dialogs.Run(() => host.ExecuteCommand(commandId), handle);
+            Dialogs.Run(() => Pumped(() => host.ExecuteCommand(commandId)), handle);
+
+        /// <summary>Runs <paramref name="action"/> and processes messages until the async void methods it started (OnLoaded, the licence commands) end.</summary>
+        static void Pumped(Action action)
+        {
+            SynchronizationContext previous = SynchronizationContext.Current;
+            var context = new CountingContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                action();
+                while (context.Running > 0) { System.Windows.Forms.Application.DoEvents(); Thread.Sleep(5); }
+            }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
+        }
+
+        /// <summary>Posts to the UI thread and counts the async void methods that run under it (they report their start and end to it).</summary>
+        class CountingContext : SynchronizationContext
+        {
+            readonly SynchronizationContext ui = new WindowsFormsSynchronizationContext();
+            public int Running;
+            public override void Post(SendOrPostCallback d, object state) => ui.Post(d, state);
+            public override void Send(SendOrPostCallback d, object state) => ui.Send(d, state);
+            public override void OperationStarted() => Running++;
+            public override void OperationCompleted() => Running--;
+            public override SynchronizationContext CreateCopy() => this;
+        }
     }
 }
