@@ -2562,8 +2562,8 @@ namespace AttributeInfoManagement
                         }
                     }
                 }
-                catch (Exception exDbgI9)
-                { System.IO.File.WriteAllText("/tmp/i9/ex.txt", exDbgI9.ToString());
+                catch
+                {
                     Common.ShowErrMsg("Ark-Navisでの修正反映コマンド実行中にエラーが発生しました。", c3dMainWin, "Ark-Civil");
                     Cursor.Current = Cursors.WaitCursor;
                     // The catch shows the error directly, so the log for this run is not written.

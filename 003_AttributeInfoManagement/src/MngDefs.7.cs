@@ -103,10 +103,9 @@ namespace AttributeInfoManagement
                             var typedVals = GetTypedVals(new List<Data.AssignCondData.OBJ_TYPE> { objType }, entitySrc.Layer);
                             if (GetObjIds(ed, typedVals, out ObjectId[] ids))
                             {
-                                // Only a selection of two or more objects is processed here. A
-                                // selection of one object, or an empty one, writes nothing for
-                                // this entry.
-                                if (ids.Count() > 1)
+                                // The selection holds the object itself, so one object alone is
+                                // written too; an empty selection writes nothing for this entry.
+                                if (ids.Count() > 0)
                                 {
                                     foreach (ObjectId id2 in ids)
                                     {
