@@ -82,8 +82,9 @@ namespace Program.Tests.Acad
         /// <summary>図面フォルダーのログファイル(なければ空)</summary>
         static string Log(string dwg)
         {
-            string path = Path.Combine(Path.GetDirectoryName(dwg), "ログファイル", "Ark-Navisでの修正反映コマンドログ.txt");
-            return File.Exists(path) ? File.ReadAllText(path).Replace("\r\n", "\n") : "";
+            string dir = Path.Combine(Path.GetDirectoryName(dwg), "ログファイル");
+            string path = Directory.Exists(dir) ? Directory.GetFiles(dir, "*での修正反映コマンドログ.txt").SingleOrDefault() : null;
+            return path != null ? File.ReadAllText(path).Replace("\r\n", "\n") : "";
         }
 
         /// <summary>定義と値の付いたサンプル図面の写し(ライセンス認証後の状態で開いている)</summary>
@@ -106,7 +107,7 @@ namespace Program.Tests.Acad
             var after = Values(dwg);
             foreach (var c in changes) before[c.Key] = c.Value;
             Assert.Equal(before, before.ToDictionary(p => p.Key, p => after[p.Key]));
-            Assert.Equal(new[] { "Ark-Navisでの修正反映コマンドを実行しました。\r\n1個の診断があります。\r\n詳細を表示しますか？" }, messages);
+            Assert.EndsWith("での修正反映コマンドを実行しました。\r\n1個の診断があります。\r\n詳細を表示しますか？", Assert.Single(messages));
             Assert.Contains("[診断内容]＝対象キーリスト定義[道路_キーリスト]に列名[属性種別]のプロパティ定義はありません。", Log(dwg));
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using AttributeInfoManagement;
@@ -11,6 +12,12 @@ namespace Program.Tests.Acad
     {
         static readonly string[] LicensedCommands =
             { "CreateControlFile", "CreatePropertySetDefinitions", "DeleteAttributeInfo", "ExportAttributeInfo", "DisplayControl", "ConfirmationFileAcquisition" };
+
+        /// <summary>The licence command whose name starts with <paramref name="verb"/> and ends in "License".</summary>
+        static string LicenceCommand(string verb) => typeof(Command).GetMethods()
+            .SelectMany(m => m.GetCustomAttributes(typeof(Autodesk.AutoCAD.Runtime.CommandMethodAttribute), false))
+            .Cast<Autodesk.AutoCAD.Runtime.CommandMethodAttribute>().Select(a => a.GlobalName)
+            .Single(n => n.StartsWith(verb) && n.EndsWith("License"));
 
         static string RegKeyPath => "SOFTWARE\\alnovel\\aim\\20" + Common.PubDefine.C3DVer;
 
@@ -51,8 +58,8 @@ namespace Program.Tests.Acad
         {
             AcadSession.Open(AcadSession.CopySample());
             AcadSession.SetLicensed(false);
-            Assert.Equal(new[] { "ライセンス取得コマンド実行中にエラーが発生しました。" }, AcadSession.Run("CheckInArkLicense", form => Dialogs.Click(form, "OK")).Messages);
-            Assert.Equal(new[] { "ライセンス解除コマンド実行中にエラーが発生しました。" }, AcadSession.Run("CheckOutArkLicense", form => Dialogs.Click(form, "OK")).Messages);
+            Assert.Equal(new[] { "ライセンス取得コマンド実行中にエラーが発生しました。" }, AcadSession.Run(LicenceCommand("CheckIn"), form => Dialogs.Click(form, "OK")).Messages);
+            Assert.Equal(new[] { "ライセンス解除コマンド実行中にエラーが発生しました。" }, AcadSession.Run(LicenceCommand("CheckOut"), form => Dialogs.Click(form, "OK")).Messages);
             Assert.Equal(new[] { "ライセンスが認証されていません。" }, AcadSession.Run("DisplayControl", form => Dialogs.Click(form, "OK")).Messages);
         }
 
@@ -61,7 +68,7 @@ namespace Program.Tests.Acad
         {
             AcadSession.Open(AcadSession.CopySample());
             string dir = Directory.GetCurrentDirectory();
-            var run = AcadSession.Run("ShowArkLicense", form => form.Close());
+            var run = AcadSession.Run(LicenceCommand("Show"), form => form.Close());
             Assert.Empty(run.Messages);
             Assert.Equal("", run.Output.Trim());
             Assert.Equal(dir, Directory.GetCurrentDirectory());

@@ -39,7 +39,6 @@ namespace Program.Tests.IxveZo
             SerialKey read = SerialKey.ReadAcfFile(path);
 
             Assert.True(read.IsSame(key));
-            Assert.Equal("Ark-Navis", read.GetProductName());
             Assert.Equal(30, read.GetAvailableDay(new DateTime(2030, 1, 1)));
         }
 

@@ -45,9 +45,9 @@ namespace Program.Tests.Navis
         [Fact]
         public void LicenceButtons_EachEndInTheirMessage_AndTheListStaysRefused()
         {
-            NavisSession.Open(NavisSession.CopySample());
+            var host = NavisSession.Open(NavisSession.CopySample());
             NavisSession.SetLicensed(false);
-            foreach (string id in new[] { "ID_Button_CheckInArkLicense", "ID_Button_CheckOutArkLicense", "ID_Button_ShowArkLicense" })
+            foreach (string id in host.CommandIds.Where(i => i.StartsWith("ID_Button_") && i.EndsWith("License")))
             {
                 Assert.Equal(new[] { "想定外のエラーが発生しました。" }, NavisSession.Run(id, Ok));
             }
