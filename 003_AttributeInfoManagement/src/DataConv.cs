@@ -146,12 +146,14 @@ namespace AttributeInfoManagement
             // Problems in the title area are only logged. Reading goes on so that all row problems
             // can be reported together.
             object objTargetDwg = objDatas[tFirst.row, tFirst.col];
+            // 再付与データのコントロールファイルは対象DWGファイル名が「*」（Navisworks版の再付与データ出力が書く）
+            bIsReasgData = objTargetDwg != null && objTargetDwg.ToString() == "*";
             if (objTargetDwg == null || Common.IsNullOrEmpty(objTargetDwg))
             {
                 log = new Log() { CorrectForm = Log.CORRECT_FORM.CreateCtrl, FileType = Log.FILE_TYPE.Ctrl, RowNum = tFirst.row, ErrMsg = "対象DWGファイル名が空欄です。" };
                 logs.Add(log);
             }
-            else
+            else if (!bIsReasgData)
             {
                 if (!Common.CheckPathChar(objTargetDwg.ToString(), out strErrMsg, false, true))
                 {
