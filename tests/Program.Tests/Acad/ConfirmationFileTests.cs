@@ -66,7 +66,7 @@ namespace Program.Tests.Acad
             AcadSession.Run("ConfirmationFileAcquisition", form =>
             {
                 if (Dialogs.MessageText(form) != null) Dialogs.Click(form, form.Controls.OfType<Button>().Any(b => b.Text == "No") ? "No" : "OK");
-                else if (form.GetType().Name == "DialogForm") PropertySetWorkbooks.ChooseFile(form, check);
+                else if (form.GetType().Name == "DialogForm") Dialogs.ChooseFiles(form, check);
                 else if (form is FormNavisFile) form.BeginInvoke(new Action(() =>
                 {
                     form.VisibleChanged += (s, e) => { if (form.Visible) form.BeginInvoke(new Action(() => Dialogs.Click(form, "キャンセル"))); };

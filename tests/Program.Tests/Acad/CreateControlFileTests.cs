@@ -57,15 +57,6 @@ namespace Program.Tests.Acad
         static T Get<T>(Control form, string name) where T : Control => Dialogs.Find<T>(form, name);
         static void Click(Control form, string button) => Get<Button>(form, button).PerformClick();
 
-        /// <summary>開いているファイル選択画面(Mono の FileDialog)でファイル名を入れて開く</summary>
-        static void ChooseFiles(Form form, params string[] paths)
-        {
-            object dlg = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-            T Field<T>(string name) => (T)typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
-            Field<ComboBox>("fileNameComboBox").Text = paths.Length == 1 ? paths[0] : string.Join(" ", paths.Select(p => "\"" + Path.GetFileName(p) + "\""));
-            Field<Button>("openSaveButton").PerformClick();
-        }
-
         /// <summary>表のセルをマウスでクリック(ダブルクリック)したときと同じく、表にセルのイベントを起こさせる</summary>
         static void ClickCell(DataGridView grid, string column, int row, bool bDouble = false) =>
             typeof(DataGridView).GetMethod(bDouble ? "OnCellDoubleClick" : "OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -120,7 +111,7 @@ namespace Program.Tests.Acad
                 var list = Get<ListBox>(form, "lst_InfoFileName");
                 ui.Next = f => { Get<TextBox>(f, "txt_CtrlFileName").Text = "ctrl"; Click(f, "btn_OK"); };
                 Click(form, "btn_CreateNew");
-                ui.Next = f => ChooseFiles(f, Path.Combine(dir, "道路.xlsx"), Path.Combine(dir, "標識.xlsx"));
+                ui.Next = f => Dialogs.ChooseFiles(f, Path.Combine(dir, "道路.xlsx"), Path.Combine(dir, "標識.xlsx"));
                 Click(form, "btn_Add");
 
                 // 道路：属性種別ごとに先頭の項目をキーに、舗装の「延長」を数値に。付与条件は画層(道* ＝ワイルドカード、0)
@@ -216,7 +207,7 @@ namespace Program.Tests.Acad
             var shown = new List<string>();
             Run((form, ui) =>
             {
-                ui.Next = f => ChooseFiles(f, Path.Combine(dir, "ctrl.xlsx"));
+                ui.Next = f => Dialogs.ChooseFiles(f, Path.Combine(dir, "ctrl.xlsx"));
                 Click(form, "btn_SelectCtrlFile");
                 var list = Get<ListBox>(form, "lst_InfoFileName");
                 for (int i = 0; i < list.Items.Count; i++)
@@ -257,12 +248,12 @@ namespace Program.Tests.Acad
                     Click(f, "btn_Cancel");
                 };
                 Click(form, "btn_CreateNew");
-                ui.Next = f => ChooseFiles(f, Path.Combine(dir, "別フォルダー", "ctrl.xlsx"));
+                ui.Next = f => Dialogs.ChooseFiles(f, Path.Combine(dir, "別フォルダー", "ctrl.xlsx"));
                 Click(form, "btn_SelectCtrlFile");
 
                 ui.Next = f => { Get<TextBox>(f, "txt_CtrlFileName").Text = "ctrl"; Click(f, "btn_OK"); };
                 Click(form, "btn_CreateNew");
-                ui.Next = f => ChooseFiles(f, Path.Combine(dir, "標識.xlsx"));
+                ui.Next = f => Dialogs.ChooseFiles(f, Path.Combine(dir, "標識.xlsx"));
                 Click(form, "btn_Add");
                 Click(form, "btn_Save");
                 // 編集中のまま別のファイルを開こうとすると保存を尋ねる(キャンセル)、閉じようとすると中断を尋ねる(いいえ、はい)

@@ -139,7 +139,7 @@ namespace Program.Tests.Acad
             return AcadSession.Run("CreatePropertySetDefinitions", form =>
             {
                 if (Dialogs.MessageText(form) != null) Dialogs.Click(form, form.Controls.OfType<Button>().Any(b => b.Text == "No") ? "No" : "OK");
-                else if (form.GetType().Name == "DialogForm") ChooseFile(form, files.Dequeue());
+                else if (form.GetType().Name == "DialogForm") Dialogs.ChooseFiles(form, files.Dequeue());
                 else if (form is FormCreateProSetDefs) form.BeginInvoke(new Action(() =>
                 {
                     Dialogs.Find<Button>(form, "btn_SelectCtrlFile").PerformClick();
@@ -160,15 +160,6 @@ namespace Program.Tests.Acad
             AcadSession.Open(dwg);
             AcadSession.SetLicensed(true);
             return Run(dwg, bValues);
-        }
-
-        /// <summary>Mono のファイル選択ダイアログにファイル名を入れて「開く」を押す</summary>
-        public static void ChooseFile(Form form, string path)
-        {
-            object dlg = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-            T Field<T>(string name) => (T)typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
-            Field<ComboBox>("fileNameComboBox").Text = path;
-            Field<Button>("openSaveButton").PerformClick();
         }
     }
 

@@ -47,7 +47,7 @@ namespace Program.Tests.Navis
                     Dialogs.Click(f, "出力");
                     if (f.DialogResult == DialogResult.None) Dialogs.Click(f, "キャンセル");
                 }));
-            else if (f.GetType().Name == "DialogForm") ListFixture.PickFile(f, check);
+            else if (f.GetType().Name == "DialogForm") Dialogs.ChooseFiles(f, check);
             else if (text != null) Dialogs.Click(f, text.Contains("削除して出力しますか") ? answer : text.Contains("表示しますか") ? "No" : "OK");
         });
 

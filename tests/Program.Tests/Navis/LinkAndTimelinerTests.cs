@@ -51,7 +51,7 @@ namespace Program.Tests.Navis
             }
             x.Save(model);
             FormExtendedDataLst list = ListFixture.OpenList(model);
-            ListFixture.Click(list, "btn_SelectCtrl", f => ListFixture.PickFile(f, Path.Combine(dir, ListFixture.CtrlName)));
+            ListFixture.Click(list, "btn_SelectCtrl", f => Dialogs.ChooseFiles(f, Path.Combine(dir, ListFixture.CtrlName)));
             ListFixture.Click(list, "btn_ShowList", f => { });
             return (list, dir);
         }

@@ -137,8 +137,8 @@ namespace Program.Tests.Navis
         public static void Answer(Form f, string path)
         {
             string msg = Dialogs.MessageText(f);
-            if (f.GetType().FullName.Contains("CommonDialog")) PickFile(f, path);
-            else if (msg != null) Dialogs.Click(f, msg.Contains("実行しますか") ? "Yes" : All(f).OfType<Button>().Any(b => b.Text == "No") ? "No" : "OK");
+            if (f.GetType().FullName.Contains("CommonDialog")) Dialogs.ChooseFiles(f, path);
+            else if (msg != null) Dialogs.Click(f, msg.Contains("実行しますか") ? "Yes" : Dialogs.All(f).OfType<Button>().Any(b => b.Text == "No") ? "No" : "OK");
         }
 
         /// <summary>
@@ -160,16 +160,6 @@ namespace Program.Tests.Navis
             do Application.DoEvents();
             while (Application.OpenForms.OfType<FormProgress>().Any() && watch.Elapsed.TotalSeconds < 60);
         }
-
-        /// <summary>Answers a file dialog with <paramref name="path"/>.</summary>
-        public static void PickFile(Form dialog, string path)
-        {
-            ComboBox name = All(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-            name.Text = path;
-            All(dialog).OfType<Button>().First(b => b.Text == "Open" || b.Text == "開く").PerformClick();
-        }
-
-        static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
         /// <summary>The rows of a tab's grid, each as its cells' values joined by ",".</summary>
         public static string[] Rows(Form list, string tab) => Dialogs.Find<TabControl>(list, "tbc_Main").TabPages.Cast<TabPage>().First(p => p.Text == tab)

@@ -29,7 +29,17 @@ namespace Program.Tests
             button.PerformClick();
         }
 
-        static IEnumerable<Control> All(Control root) =>
+        /// <summary>Answers an open file dialog (Mono's FileDialog form) with <paramref name="paths"/> and presses its open button.</summary>
+        public static void ChooseFiles(Form form, params string[] paths)
+        {
+            object dlg = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            T Field<T>(string name) => (T)typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+            Field<ComboBox>("fileNameComboBox").Text = paths.Length == 1 ? paths[0] : string.Join(" ", paths.Select(p => "\"" + System.IO.Path.GetFileName(p) + "\""));
+            Field<Button>("openSaveButton").PerformClick();
+        }
+
+        /// <summary>Every control inside <paramref name="root"/>, at any depth.</summary>
+        public static IEnumerable<Control> All(Control root) =>
             root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
         /// <summary>
