@@ -17,7 +17,7 @@ namespace Program.Tests.Acad
 
         /// <summary>
         /// サンプル図面の写しに、CreatePropertySetDefinitionsが作る形の定義二つ(キーリスト＝管理用と属性情報)と、
-        /// 3図形(ロックされたレイヤ「構造物」の図形を含む)のプロパティセットを書き込む
+        /// 3図形(ロックされたレイヤ「構造物」の図形を含む)のプロパティセットを書き込む。属性情報は1図形の路線名が空、2図形が同じ行
         /// </summary>
         static string Drawing()
         {
@@ -33,9 +33,9 @@ namespace Program.Tests.Acad
                 new XElement("PropertySet", new XAttribute("Definition", def), vals.Select(v => new XElement("Value", new XAttribute("Property", v.prop), v.val)));
             var rows = new Dictionary<string, (string key, string name, string len, string lanes)>
             {
-                ["2A0"] = ("K1", "国道1号", "50", "4"),
+                ["2A0"] = ("K1", "", "50", "4"), // 空の値
                 ["2A1"] = ("K2", "国道1号", "50", "4"),
-                ["2A3"] = ("K3", "県道2号", "4.5", "1"),
+                ["2A3"] = ("K3", "国道1号", "50", "4"),
             };
             foreach (XElement ent in doc.Root.Element("Entities").Elements())
             {
@@ -94,7 +94,7 @@ namespace Program.Tests.Acad
         };
 
         [Fact]
-        public void Export_WritesOneSheetPerDefinition_WithAliasName_DisplayOrder_AndDeduplication()
+        public void Export_WritesOneSheetPerDefinition_WithAliasName_DisplayOrder_AndDeduplication_OfRowsWithEmptyValues()
         {
             string dwg = Drawing();
             AcadSession.Open(dwg);
@@ -107,7 +107,7 @@ namespace Program.Tests.Acad
             {
                 Assert.Equal(new[] { Key, Info.Substring(0, 31) }, book.Worksheets.Select(s => s.Name));
                 Assert.Equal(new[] { new[] { "基本情報" }, new[] { "K1" }, new[] { "K2" }, new[] { "K3" } }, Sheet(book.Worksheet(1)));
-                Assert.Equal(new[] { new[] { "路線名", "延長", "車線数" }, new[] { "国道1号", "50", "4" }, new[] { "県道2号", "4.5", "1" } }, Sheet(book.Worksheet(2)));
+                Assert.Equal(new[] { new[] { "路線名", "延長", "車線数" }, new[] { "", "50", "4" }, new[] { "国道1号", "50", "4" } }, Sheet(book.Worksheet(2)));
             }
         }
 
@@ -122,7 +122,7 @@ namespace Program.Tests.Acad
             AcadSession.Run("ExportAttributeInfo", Export("属性", false, false, Info));
             using (var book = new XLWorkbook(xlsx))
             {
-                Assert.Equal(new[] { new[] { "延長", "路線名", "車線数" }, new[] { "50", "国道1号", "4" }, new[] { "50", "国道1号", "4" }, new[] { "4.5", "県道2号", "1" } },
+                Assert.Equal(new[] { new[] { "延長", "路線名", "車線数" }, new[] { "50", "", "4" }, new[] { "50", "国道1号", "4" }, new[] { "50", "国道1号", "4" } },
                     Sheet(book.Worksheets.Single()));
             }
 
