@@ -245,9 +245,9 @@ namespace AttributeInfoViewer
                     IDataObject iData = Clipboard.GetDataObject(); // 編集中のテキスト ボックスで Ctrl キーを押しながら C キーを押して、クリップボードにコピーして
                     if (iData == null) { return; }
                     string text = "";
-                    if (iData.GetDataPresent(DataFormats.Text))
+                    if (iData.GetDataPresent(DataFormats.UnicodeText))
                     {
-                        text = (string)iData.GetData(DataFormats.Text);
+                        text = (string)iData.GetData(DataFormats.UnicodeText);
                     } // ※Clipboard.GetDataObject()で呼ばないと上手く行かない。
                     // bo becomes true once a target cell's row is one of the locked rows. A true
                     // bo pastes into every locked row of that cell's column instead of only the

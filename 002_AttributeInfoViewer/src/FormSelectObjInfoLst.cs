@@ -404,7 +404,7 @@ namespace AttributeInfoViewer
                     {
                         if (val == frm.dgv_SelectObjs[0, i].Value.ToString())
                         {
-                            frm.dgv_SelectObjs[0, i].Selected = true;
+                            frm.dgv_SelectObjs.CurrentCell = frm.dgv_SelectObjs[0, i];
                             break;
                         }
                     }

@@ -46,7 +46,7 @@ namespace AttributeInfoManagement
 
 
             /// <summary>Excelファイルのオープン・保存時に使用するパスワード（Navisworks版と同じ）</summary>
-            public const string strPass = "PASSWORD_PLACEHOLDER";
+            public const string strPass = "<WORKBOOK_PASSWORD>";
         }
 
         /// <summary>

@@ -1099,9 +1099,17 @@ namespace AttributeInfoManagement
 
             if (dgv_Wildcard.SelectedRows == null || dgv_Wildcard.SelectedRows.Count < 1)
             {
-                return;
+                // Monoでは選択された追加用の行がSelectedRowsに入らないため、選択されている現在の行を使う
+                if (dgv_Wildcard.CurrentRow == null || !dgv_Wildcard.CurrentRow.Selected)
+                {
+                    return;
+                }
+                SelRowIndex_Wild = dgv_Wildcard.CurrentRow.Index;
             }
-            SelRowIndex_Wild = dgv_Wildcard.SelectedRows[0].Index;
+            else
+            {
+                SelRowIndex_Wild = dgv_Wildcard.SelectedRows[0].Index;
+            }
 
             // 選択したセルが空欄の場合はチェックボックスに変更を加えない
             if (dgv_Wildcard.SelectedCells[0].Value == null || Common.IsNullOrEmpty(dgv_Wildcard.SelectedCells[0].Value))

@@ -62,6 +62,15 @@ namespace Program.Tests.Acad
             typeof(DataGridView).GetMethod(bDouble ? "OnCellDoubleClick" : "OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[column].Index, row) });
 
+        /// <summary>表のセルをマウスの左ボタンでクリックする(押して離す)</summary>
+        static void MouseClick(DataGridView grid, int col, int row)
+        {
+            System.Drawing.Rectangle r = grid.GetCellDisplayRectangle(col, row, false);
+            var e = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+            foreach (string raise in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(DataGridView).GetMethod(raise, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { e });
+        }
+
         /// <summary>属性情報ファイル：シートごとに1行目が見出し</summary>
         static void InfoBook(string path, params (string sheet, string[] headers)[] sheets)
         {
@@ -133,11 +142,14 @@ namespace Program.Tests.Acad
                     // 条件のないまま OK：どのグループにも条件がない旨の確認から設定画面に戻る
                     ui.Next = m => Click(m, "btn_Back");
                     Click(f, "btn_OK");
-                    // Mono の表は追加用の行を選択行に数えないので、入力済みの空の行を選んでからワイルドカードを入れる
+                    // 追加用の行をクリックしてワイルドカードを入力し、その行をクリックして対象オブジェクトを選ぶ
                     var wild = Get<DataGridView>(f, "dgv_Wildcard");
-                    wild.Rows.Add();
-                    wild.Rows[0].Selected = true;
-                    wild[0, 0].Value = "道*";
+                    MouseClick(wild, 0, 0);
+                    wild.BeginEdit(true);
+                    wild.EditingControl.Text = "道*";
+                    wild.NotifyCurrentCellDirty(true);
+                    wild.EndEdit();
+                    MouseClick(wild, 0, 0);
                     var cklWild = Get<CheckedListBox>(f, "ckl_ObjType_Wild");
                     cklWild.SetItemChecked(cklWild.FindStringExact("線分"), true);
                     cklWild.SetItemChecked(cklWild.FindStringExact("ポリライン"), true);

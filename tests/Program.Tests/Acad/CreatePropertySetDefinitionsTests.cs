@@ -108,6 +108,22 @@ namespace Program.Tests.Acad
             };
         }
 
+        /// <summary>
+        /// 再付与用データセットを、Navisworks版の再付与データ出力と同じくその書き出し処理で書く：属性情報ファイルはそのまま、
+        /// コントロール・属性付与条件・プロパティセット定義の各ファイルはパスワード付き
+        /// </summary>
+        public static void SaveAsNavisExport(string dwg, Books books)
+        {
+            foreach (var book in books)
+            {
+                bool bInfo = book.Key.EndsWith("確認.xlsx");
+                string Type(string sheet) => book.Key == ReasgCtrl ? "Ctrl" : bInfo ? "Info" : sheet == "リスト" ? "Lst" : book.Key.Contains("_属性付与条件") ? "Cond_Reasg" : "Tpl";
+                string path = Path.Combine(Path.GetDirectoryName(dwg), Local(book.Key));
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                PluginWorkbook.Write(PluginWorkbook.Navis, path, !bInfo, book.Value.Select(s => (s.Key, Type(s.Key), s.Value.ToArray())).ToArray());
+            }
+        }
+
         /// <summary>一式を図面のフォルダーに書く(既存のファイルは上書き)</summary>
         public static void Save(string dwg, Books books)
         {
@@ -250,7 +266,7 @@ namespace Program.Tests.Acad
         {
             string dwg = AcadSession.CopySample();
             PropertySetWorkbooks.Create(dwg, true);
-            PropertySetWorkbooks.Save(dwg, PropertySetWorkbooks.Reasg(dwg));
+            PropertySetWorkbooks.SaveAsNavisExport(dwg, PropertySetWorkbooks.Reasg(dwg));
 
             Assert.Equal(new[] { "正常終了しました。" }, PropertySetWorkbooks.Run(dwg, true, PropertySetWorkbooks.ReasgCtrl).Messages);
             var (defs, sets, locked) = Saved(dwg);

@@ -45,7 +45,7 @@ namespace Program.Tests.Navis
         {
             ListFixture.CopyModel();
             string def = Path.Combine(Dir, "道路_プロパティセット定義.xlsx");
-            ListFixture.SetCell(Path.Combine(Dir, ListFixture.CtrlName), "ctrl", "A7", "橋.xlsx"); // 行にグループ名がない
+            ListFixture.SetCell(Path.Combine(Dir, ListFixture.CtrlName), "Sheet1", "A7", "橋.xlsx"); // 行にグループ名がない
             ListFixture.SetCell(def, "リスト", "A4", "付帯"); // テンプレートシートのない属性種別
             ListFixture.SetCell(def, "リスト", "B4", "0");
             FormExtendedDataLst list = ListFixture.OpenList(ListFixture.Model);
@@ -154,10 +154,10 @@ namespace Program.Tests.Navis
             Dialogs.Find<CheckBox>(list, "chk_lock").Checked = true;
             doc.CurrentSelection.CopyFrom(new ModelItemCollection { Item(0), Item(1) });
             Assert.Equal(new[] { "0/0", "0/1" }, Selected(g));
-            Clipboard.SetText("K-NEW");
+            Clipboard.SetText("石積");
             g.CurrentCell = g[1, 0];
             ListFixture.Key(list, Keys.Control | Keys.Shift | Keys.P);
-            Assert.Equal(new[] { "K-NEW", "K-NEW", "K1A2" }, ListFixture.Rows(list, Tabs[0]).Select(r => r.Split(',')[1]));
+            Assert.Equal(new[] { "石積", "石積", "K1A2" }, ListFixture.Rows(list, Tabs[0]).Select(r => r.Split(',')[1]));
             ListFixture.Close(list);
         }
 

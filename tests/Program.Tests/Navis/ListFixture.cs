@@ -55,21 +55,24 @@ namespace Program.Tests.Navis
             return Model;
         }
 
-        /// <summary>The control file (ctrl.xlsx) naming the group and its definition workbook (道路_プロパティセット定義.xlsx).</summary>
+        /// <summary>
+        /// The control file (ctrl.xlsx) naming the group and its definition workbook (道路_プロパティセット定義.xlsx), written and
+        /// protected by the AutoCAD plug-in's own writer as its CreateControlFile does.
+        /// </summary>
         public static void WriteGroupFiles(string dir, string grp)
         {
-            Book(Path.Combine(dir, CtrlName), ("ctrl", new[]
+            PluginWorkbook.Write(PluginWorkbook.Acad, Path.Combine(dir, CtrlName), true, ("ctrl", "Ctrl", new[]
             {
                 new[] { "対象DWGファイル" }, new[] { "sample.dwg" }, new[] { "属性付与条件ファイル" }, new[] { "" },
                 new[] { "属性情報ファイル名", "グループ名", "プロパティセット定義ファイル" },
                 new[] { grp + ".xlsx", grp, grp + "_プロパティセット定義.xlsx" },
             }));
             string[] head = { "属性情報ヘッダー", "属性名称", "データ型", "キーフラグ" };
-            Book(Path.Combine(dir, grp + "_プロパティセット定義.xlsx"),
-                ("リスト", new[] { new[] { "属性種別", "枝番" }, new[] { "基本情報", "0" }, new[] { "工程", "0" } }),
-                ("基本情報", Columns(head, new[] { "", "名称", "文字", "1" }, new[] { "", "延長", "数値", "0" },
+            PluginWorkbook.Write(PluginWorkbook.Acad, Path.Combine(dir, grp + "_プロパティセット定義.xlsx"), true,
+                ("リスト", "Lst", new[] { new[] { "属性種別", "枝番" }, new[] { "基本情報", "0" }, new[] { "工程", "0" } }),
+                ("基本情報", "Tpl", Columns(head, new[] { "", "名称", "文字", "1" }, new[] { "", "延長", "数値", "0" },
                     new[] { "", "材質", "文字", "0" }, new[] { "", "参照", "外部参照", "0" })),
-                ("工程", Columns(head, new[] { "", "タスク名", "文字", "1" }, new[] { "", "タスクタイプ", "文字", "0" },
+                ("工程", "Tpl", Columns(head, new[] { "", "タスク名", "文字", "1" }, new[] { "", "タスクタイプ", "文字", "0" },
                     new[] { "", "計画開始日", "文字", "0" }, new[] { "", "計画終了日", "文字", "0" })));
         }
 

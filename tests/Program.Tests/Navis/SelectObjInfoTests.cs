@@ -72,10 +72,11 @@ namespace Program.Tests.Navis
             Assert.Equal("sample.dwg:1A0,車道中心線,100,アスファルト,参照.txt", ListFixture.Rows(list, Basic)[0]);
             Assert.Contains("材質|アスファルト|文字", Tree(info));
 
-            ListFixture.Raise(Objs(info), "OnCellMouseClick", new DataGridViewCellMouseEventArgs(0, 0, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
+            // 先頭でないオブジェクトを右クリック：新しいウィンドウはそのオブジェクトを表示する
+            ListFixture.Raise(Objs(info), "OnCellMouseClick", new DataGridViewCellMouseEventArgs(0, 1, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
             FormSelectObjInfoLst other = Application.OpenForms.OfType<FormSelectObjInfoLst>().Last();
             Assert.NotSame(info, other);
-            Assert.Contains("名称|擁壁|文字", Tree(other));
+            Assert.Contains("名称|車道中心線|文字", Tree(other));
             Done(list);
         }
 

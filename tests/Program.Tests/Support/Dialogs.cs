@@ -76,4 +76,36 @@ namespace Program.Tests
             return messages;
         }
     }
+
+    /// <summary>
+    /// Writes a workbook through a plug-in's own Excel writer (the ExportExcelFile of <see cref="Acad"/> or <see cref="Navis"/>),
+    /// protected with that plug-in's password when <paramref name="bProtected"/>, so that the other plug-in must open it as it is.
+    /// A sheet's type is a name of the writer's SHEET_TYPE; cells are written as text, null and "" left empty.
+    /// </summary>
+    public static class PluginWorkbook
+    {
+        public const string Acad = "AttributeInfoManagement.ExcelIO, AttributeInfoManagement", Navis = "AttributeInfoViewer.FileIO, AttributeInfoViewer";
+
+        public static void Write(string writer, string path, bool bProtected, params (string Sheet, string SheetType, object[][] Rows)[] sheets)
+        {
+            MethodInfo export = Type.GetType(writer, true).GetMethod("ExportExcelFile", BindingFlags.Public | BindingFlags.Static);
+            ParameterInfo[] ps = export.GetParameters();
+            Type dictType = ps.Single(p => p.ParameterType.IsGenericType).ParameterType, tupleType = dictType.GetGenericArguments()[1];
+            var dict = (System.Collections.IDictionary)Activator.CreateInstance(dictType);
+            foreach (var (sheet, type, rows) in sheets)
+            {
+                var cells = new string[rows.Length, rows.Max(r => r.Length)];
+                for (int r = 0; r < rows.Length; r++)
+                    for (int c = 0; c < rows[r].Length; c++)
+                        cells[r, c] = rows[r][c] as string == "" ? null : Convert.ToString(rows[r][c], System.Globalization.CultureInfo.InvariantCulture);
+                dict.Add(sheet, Activator.CreateInstance(tupleType, cells, Enum.Parse(tupleType.GetGenericArguments()[1], type)));
+            }
+            // The progress form (the AutoCAD plug-in's writer needs one) is made with default arguments and never shown.
+            object Progress(Type t) => t.GetConstructors()[0].Invoke(t.GetConstructors()[0].GetParameters().Select(x => x.ParameterType.IsValueType ? Activator.CreateInstance(x.ParameterType) : null).ToArray());
+            object[] args = ps.Select(p => p.ParameterType == typeof(string) ? path : p.ParameterType == dictType ? dict : p.ParameterType == typeof(bool) ? (object)bProtected
+                : p.IsOut ? null : Progress(p.ParameterType)).ToArray();
+            int result = (int)export.Invoke(null, args);
+            Assert.True(result == 1, path + ": " + args[Array.FindIndex(ps, p => p.IsOut)]);
+        }
+    }
 }
