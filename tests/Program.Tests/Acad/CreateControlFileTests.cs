@@ -59,16 +59,15 @@ namespace Program.Tests.Acad
 
         /// <summary>表のセルをマウスでクリック(ダブルクリック)したときと同じく、表にセルのイベントを起こさせる</summary>
         static void ClickCell(DataGridView grid, string column, int row, bool bDouble = false) =>
-            typeof(DataGridView).GetMethod(bDouble ? "OnCellDoubleClick" : "OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[column].Index, row) });
+            Dialogs.Raise(grid, bDouble ? "OnCellDoubleClick" : "OnCellClick", new DataGridViewCellEventArgs(grid.Columns[column].Index, row));
 
         /// <summary>表のセルをマウスの左ボタンでクリックする(押して離す)</summary>
         static void MouseClick(DataGridView grid, int col, int row)
         {
             System.Drawing.Rectangle r = grid.GetCellDisplayRectangle(col, row, false);
             var e = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
-            foreach (string raise in new[] { "OnMouseDown", "OnMouseUp" })
-                typeof(DataGridView).GetMethod(raise, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { e });
+            Dialogs.Raise(grid, "OnMouseDown", e);
+            Dialogs.Raise(grid, "OnMouseUp", e);
         }
 
         /// <summary>属性情報ファイル：シートごとに1行目が見出し</summary>

@@ -46,7 +46,7 @@ namespace Program.Tests.Navis
         {
             Control swatch = All(dialog).First(c => c.GetType().Name == "SmallColorControl" &&
                 ((Color)c.GetType().GetField("internalcolor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c)).ToArgb() == clr.ToArgb());
-            ListFixture.Raise(swatch, "OnClick", EventArgs.Empty);
+            Dialogs.Raise(swatch, "OnClick", EventArgs.Empty);
             Dialogs.Click(dialog, "OK");
         }
 
@@ -85,7 +85,7 @@ namespace Program.Tests.Navis
         {
             FormExtendedDataLst list = ListFixture.OpenLoadedList();
             Dialogs.Find<TabControl>(list, "tbc_Main").SelectedIndex = 1;
-            ListFixture.Raise(ListFixture.Grid(list), "OnColumnHeaderMouseClick",
+            Dialogs.Raise(ListFixture.Grid(list), "OnColumnHeaderMouseClick",
                 new DataGridViewCellMouseEventArgs(col, -1, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0)));
             return list;
         }

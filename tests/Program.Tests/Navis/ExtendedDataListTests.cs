@@ -216,10 +216,10 @@ namespace Program.Tests.Navis
             Dialogs.Find<TabControl>(list, "tbc_Main").SelectedIndex = 1;
             DataGridView g = ListFixture.Grid(list);
             Assert.Equal(Path.Combine(Dir, "参照.txt"), Opened(() =>
-                Assert.Empty(Dialogs.Run(() => ListFixture.Raise(g, "OnCellDoubleClick", new DataGridViewCellEventArgs(4, 0)), f => ListFixture.Answer(f, null)))));
+                Assert.Empty(Dialogs.Run(() => Dialogs.Raise(g, "OnCellDoubleClick", new DataGridViewCellEventArgs(4, 0)), f => ListFixture.Answer(f, null)))));
             g[4, 1].Value = "無い.txt";
             Assert.Equal(new[] { "[" + Path.Combine(Dir, "無い.txt") + "]が存在しません。" },
-                Dialogs.Run(() => ListFixture.Raise(g, "OnCellDoubleClick", new DataGridViewCellEventArgs(4, 1)), f => ListFixture.Answer(f, null)));
+                Dialogs.Run(() => Dialogs.Raise(g, "OnCellDoubleClick", new DataGridViewCellEventArgs(4, 1)), f => ListFixture.Answer(f, null)));
             ListFixture.Close(list);
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -171,15 +170,11 @@ namespace Program.Tests.Navis
         /// <summary>The grid of the selected tab.</summary>
         public static DataGridView Grid(Form list) => Dialogs.Find<TabControl>(list, "tbc_Main").SelectedTab.Controls.OfType<DataGridView>().First();
 
-        /// <summary>Calls a protected event raiser (OnKeyDown, OnCellMouseClick ...) of a control, as the window system does.</summary>
-        public static void Raise(Control c, string method, EventArgs e) =>
-            c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-
         /// <summary>Edits a cell of the selected tab as a user does: right-click (edit mode when editing is on), type, commit. Returns the message boxes' texts.</summary>
         public static List<string> Edit(Form list, int col, int row, string text) => Dialogs.Run(() =>
         {
             DataGridView g = Grid(list);
-            Raise(g, "OnCellMouseClick", new DataGridViewCellMouseEventArgs(col, row, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
+            Dialogs.Raise(g, "OnCellMouseClick", new DataGridViewCellMouseEventArgs(col, row, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
             if (g.EditingControl == null) return;
             g.EditingControl.Text = text;
             g.NotifyCurrentCellDirty(true);
@@ -187,7 +182,7 @@ namespace Program.Tests.Navis
         }, f => Answer(f, null));
 
         /// <summary>Presses keys on the list (its KeyPreview handler gets them). Returns the message boxes' texts.</summary>
-        public static List<string> Key(Form list, Keys keys) => Dialogs.Run(() => Raise(list, "OnKeyDown", new KeyEventArgs(keys)), f => Answer(f, null));
+        public static List<string> Key(Form list, Keys keys) => Dialogs.Run(() => Dialogs.Raise(list, "OnKeyDown", new KeyEventArgs(keys)), f => Answer(f, null));
 
         /// <summary>Closes the list, declining to save changed values. Returns the message boxes' texts.</summary>
         public static List<string> Close(Form list) => Dialogs.Run(list.Close, f => Answer(f, null));

@@ -36,7 +36,7 @@ namespace Program.Tests.Navis
             DataGridView tgv = Info(f);
             int row = tgv.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == pro).Index;
             tgv.CurrentCell = tgv[1, row];
-            ListFixture.Raise(tgv, "OnCellMouseClick", new DataGridViewCellMouseEventArgs(1, row, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
+            Dialogs.Raise(tgv, "OnCellMouseClick", new DataGridViewCellMouseEventArgs(1, row, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
             if (tgv.EditingControl == null) return;
             tgv.EditingControl.Text = text;
             tgv.NotifyCurrentCellDirty(true);
@@ -68,12 +68,12 @@ namespace Program.Tests.Navis
 
             Assert.Empty(Edit(info, "材質", "新材"));
             Assert.Equal("sample.dwg:1A0,車道中心線,100,新材,参照.txt", ListFixture.Rows(list, Basic)[0]);
-            Dialogs.Run(() => ListFixture.Raise(info, "OnKeyDown", new KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.U)), f => { });
+            Dialogs.Run(() => Dialogs.Raise(info, "OnKeyDown", new KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.U)), f => { });
             Assert.Equal("sample.dwg:1A0,車道中心線,100,アスファルト,参照.txt", ListFixture.Rows(list, Basic)[0]);
             Assert.Contains("材質|アスファルト|文字", Tree(info));
 
             // 先頭でないオブジェクトを右クリック：新しいウィンドウはそのオブジェクトを表示する
-            ListFixture.Raise(Objs(info), "OnCellMouseClick", new DataGridViewCellMouseEventArgs(0, 1, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
+            Dialogs.Raise(Objs(info), "OnCellMouseClick", new DataGridViewCellMouseEventArgs(0, 1, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
             FormSelectObjInfoLst other = Application.OpenForms.OfType<FormSelectObjInfoLst>().Last();
             Assert.NotSame(info, other);
             Assert.Contains("名称|車道中心線|文字", Tree(other));

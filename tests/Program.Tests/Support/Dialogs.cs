@@ -38,6 +38,10 @@ namespace Program.Tests
             Field<Button>("openSaveButton").PerformClick();
         }
 
+        /// <summary>Calls a protected event raiser (OnKeyDown, OnCellMouseClick ...) of a control, as the window system does.</summary>
+        public static void Raise(Control c, string method, EventArgs e) =>
+            c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+
         /// <summary>Every control inside <paramref name="root"/>, at any depth.</summary>
         public static IEnumerable<Control> All(Control root) =>
             root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
