@@ -749,14 +749,14 @@ namespace AttributeInfoViewer
             {
                 for (int j = 1; j <= objData.GetLength(1); j++)
                 {
-                    // The cells at i+2 and i+3 are not null-checked before ToString, unlike the
-                    // first two.
+                    // The cells at i+2 and i+3 are checked for null only; the first two must also
+                    // be non-empty.
                     if ((objData[i, j] != null) && !Common.IsNullOrEmpty(objData[i, j]) &&
                     (objData[i + 1, j] != null) && !Common.IsNullOrEmpty(objData[i + 1, j]) &&
                     (objData[i, j].ToString().Contains(strProSetDef)) &&
                     (objData[i + 1, j].ToString() == xmlData.CheckItemName.FirstItemName) &&
-                    (objData[i + 2, j].ToString().Contains("文字")) &&
-                    (objData[i + 3, j].ToString().Contains("0")))
+                    (objData[i + 2, j] != null) && (objData[i + 2, j].ToString().Contains("文字")) &&
+                    (objData[i + 3, j] != null) && (objData[i + 3, j].ToString().Contains("0")))
                     {
                         tFirst = (i + 1, j);
                         break;
