@@ -188,6 +188,7 @@ namespace AttributeInfoViewer
                                             {
                                                 dictPathAndErrMsg.Add(strPath, flName + "の全シートの読み込みに失敗しました。");
                                                 flgDocTypeName_OK = false;
+                                                break;
                                             }
                                         }
                                         else
@@ -260,7 +261,7 @@ namespace AttributeInfoViewer
                                 // データ未保持
                                 if (dictSheetDatas == null || dictSheetDatas.Count <= 0)
                                 {
-                                    dictPathAndErrMsg.Add(strPath, flName + "の全シートの読み込みに失敗しました。");
+                                    dictPathAndErrMsg[strPath] = flName + "の全シートの読み込みに失敗しました。";
                                     continue;
                                 }
 
@@ -272,7 +273,7 @@ namespace AttributeInfoViewer
                         }
                         catch
                         { // 同一ファイルの読み込み処理多重の他、同時実行の場合も同じExcelエラー発生
-                            dictPathAndErrMsg.Add(strPath, strPath + "の読み込み中にエラーが発生しました。");
+                            dictPathAndErrMsg[strPath] = strPath + "の読み込み中にエラーが発生しました。";
                             // This return ends the whole batch, and paths after this one are not
                             // read. The enclosing finally blocks still run first: the workbook
                             // closes, the progress bar advances, and Excel quits.
