@@ -150,17 +150,17 @@ namespace AttributeInfoViewer
                     string TmpMsg = strMsg;
 
                     List<string> grpNames = new List<string>();
-                    // Group names are taken from the control data only, and duplicates are skipped
-                    // through FindString. SelectedIndex 0 assumes at least one group was added;
+                    // Group names are taken from the control data only, and exact duplicates are
+                    // skipped. SelectedIndex 0 assumes at least one group was added;
                     // with an empty ctrlDatas this throws, and the outer catch reports it.
                     void SetCmbItems()
                     {
+                        cmb_Grp.Items.Clear();
                         foreach (var ctrlData in ctrlDatas)
                         {
-                            // FindString matches by prefix and ignores case. A group whose name
-                            // begins with an existing item's text is therefore treated as already
-                            // present and is not added.
-                            if (cmb_Grp.FindString(ctrlData.GrpName) < 0)
+                            // Only a group whose name exactly matches an existing item is treated
+                            // as already present and is not added.
+                            if (!cmb_Grp.Items.Contains(ctrlData.GrpName))
                             {
                                 cmb_Grp.Items.Add(ctrlData.GrpName);
                             }
