@@ -416,7 +416,7 @@ namespace AttributeInfoViewer
                                                             else if (lnkInfoData.Chk_Lnk == true)
                                                             {
                                                                 //「リンク先を示す文言」だけにチェックが入っているので…
-                                                                targetVal += c_cellValue.Remove(c_cellValue.Length - Path.GetExtension(c_cellValue).Length); //パスから、拡張子を除いたものを文言とする
+                                                                targetVal += c_cellValue.Substring(0, c_cellValue.Length - Path.GetExtension(c_cellValue).Length); //パスから、拡張子を除いたものを文言とする
                                                             }
                                                             else if (lnkInfoData.Chk_Extension == true)
                                                             {
