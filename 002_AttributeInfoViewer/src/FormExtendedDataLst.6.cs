@@ -86,11 +86,11 @@ namespace AttributeInfoViewer
                                 Dictionary<string, Dictionary<string, List<(TplData tpd, string Value)>>> dictObjAndInfoDatas =
                                        new Dictionary<string, Dictionary<string, List<(TplData tpd, string Value)>>>();
 
-                                // Each locked row is processed once per object key. Rows that
+                                // Each restored row is processed once per object key. Rows that
                                 // share a key in column 0 are skipped after the first.
-                                foreach (var item in SelectCells_Check)
+                                foreach (var item in RenzokudetTemp)
                                 {
-                                    string strObjKey = Dgv[0, item.RowIndex].Value.ToString(); ;
+                                    string strObjKey = Dgv[0, item.r].Value.ToString(); ;
                                     if (dictObjAndInfoDatas.ContainsKey(strObjKey)) // すでに処理済じゃったらスキップ。
                                     {
                                         continue;
@@ -254,6 +254,7 @@ namespace AttributeInfoViewer
                     // cell itself.
                     foreach (var item in CopyCells)
                     {
+                        bo = false;
                         foreach (var selItem in this.SelectCells_Check)
                         {
                             if (item.RowIndex == selItem.RowIndex) //選択したセルの行とロックされた行が一致するか
