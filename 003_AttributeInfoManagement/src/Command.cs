@@ -589,6 +589,7 @@ namespace AttributeInfoManagement
                                         ErrMsg = "属性情報ファイルにシート[キーリスト]がありません。"
                                     };
                                     logs.Add(log);
+                                    continue;
                                 }
                                 ctrlData.LstInfoSheet_Reasg = dictAllBookData[ctrlData.InfoPath]["キーリスト"];
                                 dictAllBookData[ctrlData.InfoPath].Remove("キーリスト");
@@ -2462,6 +2463,7 @@ namespace AttributeInfoManagement
                                 bAbort = true;
                                 return;
                             }
+                            if (addLogs.Count > 0) logs.AddRange(addLogs);
 
                             // 属性情報プロパティセットの追加(申請)
                             if (!MngDefs.AddInfoProSet_confirmation(formPrg_cpsdDat, ed, tr, xmlData, dictPropSetDefs, lstTgtGrp, out addLogs, dictGrpAndHdlAndObjIds, dictGrpAndLstProSetAndDataTypes))
