@@ -874,7 +874,7 @@ namespace AttributeInfoManagement
                             for (; row <= objAssignConds.GetLength(0); row++)
                             {
                                 bool bToExitFor = false;
-                                // The finally block also runs on the continue statements inside
+                                // The finally block also runs on the goto statements inside
                                 // try, so the end-of-group check is made for every row, including
                                 // rejected ones.
                                 try
@@ -885,7 +885,7 @@ namespace AttributeInfoManagement
                                         // this sheet's name before they are passed up.
                                         LogMethod.ChangeAll(logs_GetData, Log.CORRECT_FORM.None, "", Log.FILE_TYPE.None, strSheetName, 0, 0, "", false);
                                         logs.AddRange(logs_GetData);
-                                        continue;
+                                        goto GroupEndCheck;
                                     }
 
                                     if (logs_GetData.Count > 0)
@@ -909,7 +909,7 @@ namespace AttributeInfoManagement
                                         };
                                         logs.Add(log);
 
-                                        continue;
+                                        goto GroupEndCheck;
                                     }
 
                                     // Outside re-assignment, rows are merged by wildcard flag and
@@ -954,6 +954,7 @@ namespace AttributeInfoManagement
                                         }
                                     }
                                 }
+                            GroupEndCheck:
                                 if (bToExitFor) break;
                             }
 
@@ -2317,8 +2318,8 @@ namespace AttributeInfoManagement
             // renaming the file breaks detection.
             string strFileName = Path.GetFileNameWithoutExtension(dPath);
 
-            // Four stacked cells are tested, so row + 3 must stay inside the array. Only the first
-            // two cells are checked for blank values before their text is read.
+            // Four stacked cells are tested, so row + 3 must stay inside the array. The first two
+            // cells are checked for blank values, the other two for null, before their text is read.
             for (int row = 1; row + 3 <= objData.GetLength(0); row++)
             {
                 for (int col = 1; col <= objData.GetLength(1); col++)
@@ -2335,10 +2336,10 @@ namespace AttributeInfoManagement
                             continue;
                         }
 
-                        if (!objData[row + 2, col].ToString().Contains("文字"))
+                        if (objData[row + 2, col] == null || !objData[row + 2, col].ToString().Contains("文字"))
                             continue;
 
-                        if (!objData[row + 3, col].ToString().Contains("0"))
+                        if (objData[row + 3, col] == null || !objData[row + 3, col].ToString().Contains("0"))
                             continue;
 
 
@@ -2400,13 +2401,13 @@ namespace AttributeInfoManagement
                         return false;
                     }
 
-                    if (!objData[nRow + 2, col].ToString().Contains("文字"))
+                    if (objData.GetLength(0) < nRow + 3 || objData[nRow + 2, col] == null || !objData[nRow + 2, col].ToString().Contains("文字"))
                     {
                         strErrMsg = "対象シートは確認ファイルの表形式ではありません。";
                         return false;
                     }
 
-                    if (!objData[nRow + 3, col].ToString().Contains("0"))
+                    if (objData[nRow + 3, col] == null || !objData[nRow + 3, col].ToString().Contains("0"))
                     {
                         strErrMsg = "対象シートは確認ファイルの表形式ではありません。";
                         return false;
