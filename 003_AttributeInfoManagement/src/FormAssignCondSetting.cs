@@ -875,7 +875,7 @@ namespace AttributeInfoManagement
                             // attribute types with 2 conditions each give 7 rows. The 13 columns
                             // are 3 item columns plus 10 object columns.
                             strDatas = new string[
-                                (ctrlData.DictAttrTypeAndCondDatas.First().Value.Count *
+                                ((ctrlData.DictAttrTypeAndCondDatas.FirstOrDefault().Value?.Count ?? 0) *
                                 ctrlData.DictAttrTypeAndCondDatas.Count) + 1, 13];
 
                             strDatas[intRow, 0] = xmlData.AssignCondItemName.FirstItemName;
@@ -1413,7 +1413,8 @@ namespace AttributeInfoManagement
                     return;
                 }
 
-                string strFilter = txt_Filter.Text.Replace("'", "''");
+                string strFilter = string.Concat(txt_Filter.Text.Replace("'", "''").Select(
+                    c => (c == '*' || c == '%' || c == '[' || c == ']') ? "[" + c + "]" : c.ToString()));
                 string strClmn = col_Lyr.Name.Replace("'", "''");
 
                 // Keeps only layer names that start with the text that was entered.
@@ -1546,7 +1547,7 @@ namespace AttributeInfoManagement
                     foreach (DataGridViewRow row in selRow)
                     {
                         // 最初以外はSelectionChangedが発生しない模様なので、代行で実行してみる
-                        var idx = row.Index;
+                        var idx = Dt_Lyr.Rows.IndexOf(((DataRowView)row.DataBoundItem).Row);
 
                         SelRowIndex_Lyr = idx;
                         SelectionChanged_Lyr();
@@ -1590,17 +1591,20 @@ namespace AttributeInfoManagement
                 || SelRowIndex_Wild >= dgv_Wildcard.RowCount - 1)
                 return;
 
+            int nSelRowIndex = SelRowIndex_Wild;
+            SelRowIndex_Wild = -1;
+
             // 新規行以外の場合
             if (dgv_Wildcard.Rows.Count > 2)
             {
-                RemoveDgvRow_Wildcard(SelRowIndex_Wild);
+                RemoveDgvRow_Wildcard(nSelRowIndex);
             }
             else
             {
                 dgv_Wildcard.Rows.Clear();
                 Wildcards.Clear();
             }
-            SelRowIndex_Wild = -1;
+            SelectionChanged_Wild();
         }
 
         /// <summary>
