@@ -515,7 +515,7 @@ namespace AttributeInfoManagement
                 // 不整合の削除
                 if (outCtrlDatas.Count > 0)
                 {
-                    while (outCtrlDatas.Select(c => c.DefPath).Distinct().Count() < ctrlDatas.Count)
+                    while (outCtrlDatas.Select(c => c.DefPath).Distinct().Count() < outCtrlDatas.Count)
                     {
                         if (!bIsReasgData && !bContinue)
                         {
@@ -1945,7 +1945,7 @@ namespace AttributeInfoManagement
             // The radio buttons are synced even when no condition exists, so the enabled boxes
             // match the stored type.
             CheckAssignCondTypeRdo();
-            if (SelCtrlData.DictAttrTypeAndCondDatas == null) { return; }
+            if (SelCtrlData.DictAttrTypeAndCondDatas == null || SelCtrlData.DictAttrTypeAndCondDatas.Count < 1) { return; }
             List<AssignCondData> lstFirstCondDatas = SelCtrlData.DictAttrTypeAndCondDatas.First().Value;
             switch (SelCtrlData.AssignCondType)
             {
@@ -2733,9 +2733,9 @@ namespace AttributeInfoManagement
                 dictSheetAndData.Clear();
                 dictSheetAndData.Add("alias",
                                      (aliasArr, ExcelIO.SHEET_TYPE.Alias));
-                // The file is rewritten only when old rows must be kept, or when the old file
-                // could not be read.
-                if (lstHadExceptionAlias.Count > 0 || !bIsSuccess)
+                // The file is rewritten whenever there are alias rows to write, keeping the
+                // old rows that did not match new data.
+                if (lstAlias.Count > 0 || lstHadExceptionAlias.Count > 0 || !bIsSuccess)
                 {
                     // アライアスファイルを削除してから出力し直す
                     Common.DeleteFile(strAliasPath);
