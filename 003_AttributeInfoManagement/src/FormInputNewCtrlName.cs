@@ -78,10 +78,10 @@ namespace AttributeInfoManagement
                     return;
                 }
 
-                // The comparison is exact, so a name that differs only in letter case is not
+                // The comparison ignores letter case, so a name that differs only in letter case is
                 // treated as matching.
-                if (InvalidNames.Contains(txt_CtrlFileName.Text)
-                    || (IsAnotherSave && CtrlFileName_Ori == txt_CtrlFileName.Text))
+                if (InvalidNames.Contains(txt_CtrlFileName.Text, StringComparer.OrdinalIgnoreCase)
+                    || (IsAnotherSave && string.Equals(CtrlFileName_Ori, txt_CtrlFileName.Text, StringComparison.OrdinalIgnoreCase)))
                 {
                     strMsg = "下記のファイル・フォルダー名は、新規コントロールファイル名として使用できません。\r\n" +
                         "新規コントロールファイル名を変更してください。\r\n";
