@@ -364,14 +364,14 @@ namespace AttributeInfoManagement
             // 現在処理数≧最大数 であれば最大数を更新しながら進捗状況を表示
             else
             {
-                // At or near the end, Value+2 would pass Maximum, so Maximum is raised by one for
+                // At or near the end, Value+2 would pass Maximum, so Maximum is raised by two for
                 // the jump and then lowered again. Lowering Maximum below Value pulls Value down
                 // to it, so once the bar is full, further calls leave it at Maximum rather than
                 // failing.
-                prg.Maximum++;
+                prg.Maximum += 2;
                 prg.Value += 2;
                 prg.Value--;
-                prg.Maximum--;
+                prg.Maximum -= 2;
             }
             txt_Count.Text = prg.Value + @" / " + prg.Maximum;
 
