@@ -946,6 +946,7 @@ namespace AttributeInfoManagement
                                     //まだプロパティセットが追加されていないが、適用オブジェクトであれば、プロパティセットを追加。
                                     else if (appliesToFilter.Contains(objVes.GetRXClass().Name))
                                     {
+                                        objVes = tr.GetObject(objVes.ObjectId, OpenMode.ForWrite);
                                         PropertyDataServices.AddPropertySet(objVes, pDefId);
                                         isChecked = true;
                                     }
