@@ -46,6 +46,7 @@ namespace AttributeInfoManagement
                 {
                     // 図面上キーリストのデータ
                     vs.TryGetValue(strGrpName, out Dictionary<ObjectId, List<string>> dictDataObjlist);
+                    dictDataObjlist ??= new Dictionary<ObjectId, List<string>>();
 
                     formPrg.NowGrp(strGrpName);
                     string strLstProSetDefName = GetLstProSetDefName(xmlData, strGrpName);
@@ -205,8 +206,10 @@ namespace AttributeInfoManagement
                                 PropertySetData proSetData = proSet.GetPropertySetDataAt(intPropId);
 
                                 // excelColNum comes from the header position, so a row with fewer
-                                // values than there are headers would throw here. That exception
-                                // propagates after the finally block has counted progress.
+                                // values than there are headers has no value for this column,
+                                // and the column is skipped for this object.
+                                if (excelColNum >= listData.Count)
+                                    continue;
                                 var strData = listData[excelColNum];
                                 // A blank cell does not clear the existing value; it leaves the
                                 // property as it was.
@@ -388,8 +391,24 @@ namespace AttributeInfoManagement
                         if (tSetInfo is not null)
                             tSetInfo.InfoColNum = nCountCol;
                     }
+                    TplSheetData tKey = lstTemplate.FirstOrDefault(t => t.KeyFlag);
+                    if (tKey is null)
+                    {
+                        log = new Log
+                        {
+                            CorrectForm = Log.CORRECT_FORM.MngAttrTypeInfo,
+                            FileName = ctrlData.DefFileName,
+                            FileType = Log.FILE_TYPE.ProSetDef,
+                            ErrMsg = $"属性種別[{lstProSetDefName}]のテンプレートシートデータに" +
+                                     $"キー列がありません。" +
+                                     $"属性種別[{lstProSetDefName}]のプロパティセットへの" +
+                                     $"値設定はスキップされました。"
+                        };
+                        logs.Add(log);
+                        continue;
+                    }
                     dictLstProProNameAndAttrTypes.Add(lstProSetDefName,
-                        lstTemplate.FirstOrDefault(t => t.KeyFlag).InfoColNum);
+                        tKey.InfoColNum);
                 }
 
                 if (!formPrg.UpdatePrgValue())
