@@ -29,15 +29,15 @@ namespace AttributeInfoManagement
 
             for (int i = 0; i < polyColl.Count; i++)
             {
-                // Each exploded curve is disposed after its comparisons, so a segment is read only
-                // while its own using block is open.
+                // Each exploded curve is disposed after its own comparisons as curveA, so it is
+                // still intact whenever it is read earlier as curveB.
                 using (var curveA = polyColl[i] as acBd.Curve)
                 {
                     // Starting at i + 1 compares each unordered pair once; with n segments that is
                     // n(n-1)/2 pairs, for example 10 pairs for 5 segments.
                     for (int j = i + 1; j < polyColl.Count; j++)
                     {
-                        using (var curveB = polyColl[j] as acBd.Curve)
+                        var curveB = polyColl[j] as acBd.Curve;
                         {
                             // 相互の線分を比較する
 
