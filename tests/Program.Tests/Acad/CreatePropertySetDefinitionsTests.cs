@@ -275,6 +275,13 @@ namespace Program.Tests.Acad
             Assert.Equal(("L2", "新道2号", "5.5"), (sets["2A1"]["道路_キーリスト"]["線形"], sets["2A1"]["道路_線形"]["路線名"], sets["2A1"]["道路_線形"]["幅員"]));
             Assert.Equal(("S1", "新擁壁"), (sets["2A3"]["道路_キーリスト"]["構造物"], sets["2A3"]["道路_構造物"]["名称"]));
             Assert.Equal(new[] { "構造物" }, locked);
+
+            // キーリストのシートがない属性情報ファイル：そのグループは記録して読み飛ばす
+            var books = PropertySetWorkbooks.Reasg(dwg);
+            books.Values.Single(b => b.ContainsKey("キーリスト")).Remove("キーリスト");
+            PropertySetWorkbooks.SaveAsNavisExport(dwg, books);
+            Assert.StartsWith("プロパティセット定義の作成・付与コマンドを実行しました。", PropertySetWorkbooks.Run(dwg, true, PropertySetWorkbooks.ReasgCtrl).Messages.Single());
+            Assert.Contains("[診断内容]＝属性情報ファイルにシート[キーリスト]がありません。", Log(dwg));
         }
 
         [Fact]
@@ -467,6 +474,11 @@ namespace Program.Tests.Acad
             (conds, _) = Read(true);
             Assert.Equal(new[] { "Line,Polyline,Polyline3D" }, conds["線形"].Select(c => string.Join(",", c.TargetObjs)));
             Assert.Equal(new[] { "線形", "構造物", "標識" }, conds.Keys);
+
+            // 種別の最後の行が退けられても、次の行は次の種別のもの
+            sheet.Insert(4, new object[] { null, "", null, "線分" });
+            (conds, _) = Read(false);
+            Assert.Equal(new[] { "構造物:Solid3d" }, conds["構造物"].Select(c => c.Lyr + ":" + string.Join(",", c.TargetObjs)));
         }
 
         [Fact]

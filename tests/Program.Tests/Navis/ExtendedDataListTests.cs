@@ -60,6 +60,14 @@ namespace Program.Tests.Navis
             Assert.Equal(new[] { "sample.dwg:1A0,舗装工,構築,2025/04/01,2025/06/30", "sample.dwg:1A2,擁壁工,構築,2025/03/01,2025/03/31" }, ListFixture.Rows(list, Tabs[2]));
             Assert.Contains("グループ名が空欄です。", File.ReadAllText(Log("コントロールファイル読み込みログ.txt")));
             Assert.Contains("[道路_付帯]の対象テンプレートシートがない", File.ReadAllText(Log("図面プロパティ読み込みログ.txt")));
+
+            // 次のコントロールファイル：前のグループは残らず、名前が別のグループ名で始まるグループも選べる
+            string ctrl = Path.Combine(Dir, ListFixture.CtrlName);
+            ListFixture.WriteGroupFiles(Dir, "道路工事");
+            foreach (var (cell, value) in new[] { ("A7", "道路.xlsx"), ("B7", "道路"), ("C7", "道路_プロパティセット定義.xlsx") })
+                ListFixture.SetCell(ctrl, "Sheet1", cell, value);
+            ListFixture.Click(list, "btn_SelectCtrl", f => ListFixture.Answer(f, ctrl));
+            Assert.Equal(new[] { "道路工事", "道路" }, Dialogs.Find<ComboBox>(list, "cmb_Grp").Items.Cast<string>());
             ListFixture.Close(list);
         }
 
@@ -158,6 +166,13 @@ namespace Program.Tests.Navis
             g.CurrentCell = g[1, 0];
             ListFixture.Key(list, Keys.Control | Keys.Shift | Keys.P);
             Assert.Equal(new[] { "石積", "石積", "K1A2" }, ListFixture.Rows(list, Tabs[0]).Select(r => r.Split(',')[1]));
+            // ロックされた行のセルと、ロックされていない行のセル
+            Clipboard.SetText("擁壁");
+            g.ClearSelection();
+            g[2, 2].Selected = true;
+            g[1, 0].Selected = true;
+            ListFixture.Key(list, Keys.Control | Keys.Shift | Keys.P);
+            Assert.Equal(new[] { "sample.dwg:1A0,擁壁,K1A0", "sample.dwg:1A1,擁壁,", "sample.dwg:1A2,K1A2,擁壁" }, ListFixture.Rows(list, Tabs[0]));
             ListFixture.Close(list);
         }
 
