@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace AttributeInfoViewer
 {
     /// <summary>
-    /// 共通処理クラス（メッセージ表示・値の変換）。パス、Navisworks、レジストリ、Excelの処理は Common.2～4.cs にある。
+    /// 共通処理クラス（メッセージ表示・値の変換）。パス、Navisworks、レジストリ、Excelの処理は Common.Path.cs、Common.Navis.cs、Common.RegistryAndExcel.cs にある。
     /// </summary>
     public static partial class Common
     {
