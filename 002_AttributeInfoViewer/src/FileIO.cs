@@ -21,7 +21,7 @@ namespace AttributeInfoViewer
         internal static int ImportExcelconfirmationBooks(List<string> strPaths
                                                        , out Dictionary<string, Dictionary<string, object[,]>> dictPathAndDatas
                                                        , out Dictionary<string, string> dictPathAndErrMsg
-                                                       , out List<string> Datasss
+                                                       , out List<string> lstGrpNames
                                                        , FormProgress formPrg = null
                                                        , string strDocPath = null
                                                        , XmlData xmlData = null
@@ -34,7 +34,7 @@ namespace AttributeInfoViewer
             // _ : エラーメッセージ
             dictPathAndErrMsg = new Dictionary<string, string>();
 
-            Datasss = new List<string>();
+            lstGrpNames = new List<string>();
 
             Excel.Application excelApp = null;
             Excel.Workbooks workbooks = null;
@@ -237,9 +237,9 @@ namespace AttributeInfoViewer
                                 // category give a single entry.
                                 if (flgDocTypeName_OK)
                                 {
-                                    if (!Datasss.Contains(strDocTypeName))
+                                    if (!lstGrpNames.Contains(strDocTypeName))
                                     {
-                                        Datasss.Add(strDocTypeName);
+                                        lstGrpNames.Add(strDocTypeName);
                                     }
                                 }
                             }

@@ -239,7 +239,7 @@ namespace AttributeInfoViewer
 
                     if (this.SelectCells_Check == null || this.SelectCells_Check.Count < 1) { return; }
 
-                    bool bo = false;
+                    bool bLockedRow = false;
                     // Only clipboard text is used. If the clipboard holds no text, text stays ""
                     // and the paste clears the target cells.
                     IDataObject iData = Clipboard.GetDataObject(); // 編集中のテキスト ボックスで Ctrl キーを押しながら C キーを押して、クリップボードにコピーして
@@ -249,23 +249,23 @@ namespace AttributeInfoViewer
                     {
                         text = (string)iData.GetData(DataFormats.UnicodeText);
                     } // ※Clipboard.GetDataObject()で呼ばないと上手く行かない。
-                    // bo becomes true once a target cell's row is one of the locked rows. A true
-                    // bo pastes into every locked row of that cell's column instead of only the
+                    // bLockedRow is true when a target cell's row is one of the locked rows. Then the
+                    // text is pasted into every locked row of that cell's column instead of only the
                     // cell itself.
                     foreach (var item in CopyCells)
                     {
-                        bo = false;
+                        bLockedRow = false;
                         foreach (var selItem in this.SelectCells_Check)
                         {
                             if (item.RowIndex == selItem.RowIndex) //選択したセルの行とロックされた行が一致するか
                             {
-                                bo = true;
+                                bLockedRow = true;
                                 break;
                             }
                         }
 
                         FormProgress frmProgress = new FormProgress();
-                        if (bo)
+                        if (bLockedRow)
                         {
                             // For numeric columns, text that parses as a double is re-formatted.
                             // For example, "1.50" becomes "1.5", and 123456789012345678901 becomes

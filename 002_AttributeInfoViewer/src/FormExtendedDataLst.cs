@@ -278,15 +278,15 @@ namespace AttributeInfoViewer
                             }
 
                             Dgv.ClearSelection(); // ChangedのActionにて初期化する
-                            List<string> sss = new List<string>();                           
+                            List<string> lstObjKeys = new List<string>();                           
                             // Column 0 keys of all rows are collected once, so each selected
                             // object can be matched to its row.
                             foreach (DataGridViewRow row in Dgv.Rows)
                             {
-                                sss.Add(row.Cells[0].Value.ToString());
+                                lstObjKeys.Add(row.Cells[0].Value.ToString());
                             }
                             // オブジェクトの選択状態を取得する   
-                            ModelItemCollection minyour = new ModelItemCollection();
+                            ModelItemCollection modelItemColl = new ModelItemCollection();
                             SelectCells_Check = new List<DataGridViewCell>();
                             // For more than 1000 selected objects with handles, the wait cursor is
                             // shown and controls are disabled during the search. The finally block
@@ -299,7 +299,7 @@ namespace AttributeInfoViewer
                             foreach (var ModelItem in Doc.CurrentSelection.SelectedItems.DescendantsAndSelf.Where(i => Common.HasHandle(i)))
                             {
                                 
-                                SearchCellOfObj(XmlData, ModelItem, sss, minyour, out DataGridViewCell ObjCell);
+                                SearchCellOfObj(XmlData, ModelItem, lstObjKeys, modelItemColl, out DataGridViewCell ObjCell);
                                 if (ObjCell != null)
                                 {
                                     SelectCells_Check.Add(ObjCell);
@@ -482,21 +482,21 @@ namespace AttributeInfoViewer
                     string DataType = DictProSetAndTplDatas[tbc_Main.SelectedTab.Text][e.ColumnIndex].GetStrDataType();
                     if (DataType == "数値")
                     {
-                        string ssss = "";
+                        string strValue = "";
                         if (Dgv[e.ColumnIndex, e.RowIndex].Value != null)
                         {
-                            ssss = Dgv[e.ColumnIndex, e.RowIndex].Value.ToString();
+                            strValue = Dgv[e.ColumnIndex, e.RowIndex].Value.ToString();
                             
                         }
                         // Numeric values are written back in normalized form. If the default form
                         // uses an exponent ("E+"), it is shortened to 5 significant digits, e.g.
                         // 1.23456789E+20 becomes 1.2346E+20.
-                        if (double.TryParse(ssss, out double sss))
+                        if (double.TryParse(strValue, out double doValue))
                         {
-                            Dgv[e.ColumnIndex, e.RowIndex].Value = sss.ToString();
-                            if (sss.ToString().Contains("E+"))
+                            Dgv[e.ColumnIndex, e.RowIndex].Value = doValue.ToString();
+                            if (doValue.ToString().Contains("E+"))
                             {
-                                Dgv[e.ColumnIndex, e.RowIndex].Value = string.Format("{0:G5}", sss);
+                                Dgv[e.ColumnIndex, e.RowIndex].Value = string.Format("{0:G5}", doValue);
                             }
                         }
                         else
@@ -504,7 +504,7 @@ namespace AttributeInfoViewer
                             // A value that does not parse as a number is rejected and the cell
                             // goes back to the value kept before editing. Edit_true = false marks
                             // the edit as not accepted.
-                            Common.ShowErrMsg("属性情報値[" + ssss + "]は数値ではありません。", this, "エラー");
+                            Common.ShowErrMsg("属性情報値[" + strValue + "]は数値ではありません。", this, "エラー");
                             Dgv[e.ColumnIndex, e.RowIndex].Value = Keep;            
                             Edit_true = false;
                         }

@@ -1970,7 +1970,7 @@ namespace AttributeInfoManagement
         public static bool ImportConfirmationSheets(string strPath, out Dictionary<string, object[,]> dictSheetAndDatas)
         {
             dictSheetAndDatas = null;
-            switch (ImportExcelConfirmationBooks(new List<string>() { strPath }, out Dictionary<string, Dictionary<string, object[,]>> dictPathAndDatas, out string strErrMsg, out List<string> Datasss))
+            switch (ImportExcelConfirmationBooks(new List<string>() { strPath }, out Dictionary<string, Dictionary<string, object[,]>> dictPathAndDatas, out string strErrMsg, out List<string> lstGrpNames))
             {
                 case -2:
                 case 0:
@@ -1995,16 +1995,16 @@ namespace AttributeInfoManagement
         /// <param name="strPaths">対象のExcelファイルパスのリスト</param>
         /// <param name="dictPathAndDatas">Excelファイルパス、ファイルの内容</param>
         /// <param name="dictPathAndErrMsg">エラーメッセージ</param>
-        /// <param name="Datasss">確認ファイルの対象グループ名のリスト</param>
+        /// <param name="lstGrpNames">確認ファイルの対象グループ名のリスト</param>
         /// <param name="formPrg">FormProgressインスタンス</param>
         /// <param name="strDocPath">図面ファイルパス</param>
         /// <param name="xmlData">XMLデータ</param>
         /// <returns>1：成功、0：失敗、-1：エラー、-2：内部エラー</returns>
-        public static int ImportExcelConfirmationBooks(List<string> strPaths, out Dictionary<string, Dictionary<string, object[,]>> dictPathAndDatas, out string dictPathAndErrMsg, out List<string> Datasss, FormProgress formPrg = null, string strDocPath = null, XmlData xmlData = null)
+        public static int ImportExcelConfirmationBooks(List<string> strPaths, out Dictionary<string, Dictionary<string, object[,]>> dictPathAndDatas, out string dictPathAndErrMsg, out List<string> lstGrpNames, FormProgress formPrg = null, string strDocPath = null, XmlData xmlData = null)
         {
             dictPathAndDatas = new Dictionary<string, Dictionary<string, object[,]>>();
             dictPathAndErrMsg = "";
-            Datasss = new List<string>();
+            lstGrpNames = new List<string>();
             Application excelApp = null;
             Workbooks workbooks = null;
 
@@ -2130,7 +2130,7 @@ namespace AttributeInfoManagement
                                     // Each group may appear in only one confirmation file across
                                     // all the selected paths. An empty group name is also reported
                                     // through this message.
-                                    if (strGrpName != "" && !Datasss.Contains(strGrpName)) Datasss.Add(strGrpName);
+                                    if (strGrpName != "" && !lstGrpNames.Contains(strGrpName)) lstGrpNames.Add(strGrpName);
                                     else
                                     {
                                         dictPathAndErrMsg = $"グループ＝[{strGrpName}]に対して複数の確認ファイルが指定されています。";

@@ -427,13 +427,12 @@ namespace AttributeInfoManagement
                         ObjectIdCollection proDefIds = PropertyDataServices.GetPropertySetDefinitionsUsed(owner);
                         foreach (PropertySetData proSetData in lstProSet.PropertySetData)
                         {
-                            // Despite its name, this holds the property name. That name is used
-                            // both to find the info definition name and as the key into
-                            // DictLstProDefAndLstData.
-                            string intLstProPropId = lstProSet.PropertyIdToName(proSetData.Id);
+                            // The property name is used both to find the info definition name
+                            // and as the key into DictLstProDefAndLstData.
+                            string strLstProPropName = lstProSet.PropertyIdToName(proSetData.Id);
 
                             // プロパティセット定義からのプロパティ名により情報のプロパティセット定義として取得
-                            string strInfoProSetDefName = GetInfoProSetDefName(xmlData, strGrpName, intLstProPropId);
+                            string strInfoProSetDefName = GetInfoProSetDefName(xmlData, strGrpName, strLstProPropName);
 
                             // プロパティセット定義の存在確認
                             if (!dictProSetDef.Has(strInfoProSetDefName, tr))
@@ -444,7 +443,7 @@ namespace AttributeInfoManagement
                                 continue;
 
                             string strAttrType =
-                              ctrlData.DictLstProDefAndLstData[intLstProPropId].AttrType;
+                              ctrlData.DictLstProDefAndLstData[strLstProPropName].AttrType;
                             if (!dictLstProProNameAndAttrTypes.ContainsKey(strAttrType))
                                 continue;
                             var lstTemplate = ctrlData.DictTplSheetAndData[strAttrType].Item1;
