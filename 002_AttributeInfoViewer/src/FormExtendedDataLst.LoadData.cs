@@ -1286,11 +1286,6 @@ namespace AttributeInfoViewer
                     return;
                 }
 
-                if (Doc != null)
-                {
-                    Doc.FileNameChanged -= new EventHandler<EventArgs>(Doc_FileNameChanged);
-                    Doc.CurrentSelection.Changed -= new EventHandler<EventArgs>(CurrentSelectionChanged);
-                }
                 Doc = doc;
                 fm.InitPrgVal();
                 fm.PrgAction = "図面上のオブジェクトのデータを取得しています。";
@@ -1317,8 +1312,8 @@ namespace AttributeInfoViewer
 
                 CurDir = strCurDir;
                 TargetGrp = strGrpName;
-                // The handlers are detached from the previous document before the new one is
-                // stored, so each run attaches them only once.
+                // InitializeAboutTabs, called before the tabs were built, detached the handlers
+                // from the previous document, so each run attaches them only once.
                 Doc.FileNameChanged += new EventHandler<EventArgs>(Doc_FileNameChanged);
                 ChangeEnabled_Functions();
 
@@ -1350,11 +1345,7 @@ namespace AttributeInfoViewer
                 }
                 SetCmb_ColName();
 
-                // The tab-change handlers are removed first, so each run attaches them once.
-                tbc_Main.Deselecting
-                    -= new TabControlCancelEventHandler(Tbc_Main_Deselecting);
-                tbc_Main.Selecting
-                    -= new TabControlCancelEventHandler(Tbc_Main_Selecting);
+                // InitializeAboutTabs also removed the tab-change handlers, so they are added once.
                 tbc_Main.Deselecting
                     += new TabControlCancelEventHandler(Tbc_Main_Deselecting);
                 tbc_Main.Selecting
