@@ -239,7 +239,6 @@ namespace AttributeInfoViewer
 
                     if (this.SelectCells_Check == null || this.SelectCells_Check.Count < 1) { return; }
 
-                    bool bLockedRow = false;
                     // Only clipboard text is used. If the clipboard holds no text, text stays ""
                     // and the paste clears the target cells.
                     IDataObject iData = Clipboard.GetDataObject(); // 編集中のテキスト ボックスで Ctrl キーを押しながら C キーを押して、クリップボードにコピーして
@@ -254,7 +253,7 @@ namespace AttributeInfoViewer
                     // cell itself.
                     foreach (var item in CopyCells)
                     {
-                        bLockedRow = false;
+                        bool bLockedRow = false;
                         foreach (var selItem in this.SelectCells_Check)
                         {
                             if (item.RowIndex == selItem.RowIndex) //選択したセルの行とロックされた行が一致するか
