@@ -2733,25 +2733,22 @@ namespace AttributeInfoManagement
                 dictSheetAndData.Clear();
                 dictSheetAndData.Add("alias",
                                      (aliasArr, ExcelIO.SHEET_TYPE.Alias));
-                // The file is rewritten whenever there are alias rows to write, keeping the
-                // old rows that did not match new data.
-                if (lstAlias.Count > 0 || lstHadExceptionAlias.Count > 0 || !bIsSuccess)
+                // Rows are to be written here, so the file is always rewritten: the new rows and the
+                // old rows that did not match them.
+                // アライアスファイルを削除してから出力し直す
+                Common.DeleteFile(strAliasPath);
+                switch (ExcelIO.ExportExcelFile(f, strAliasPath, dictSheetAndData,
+                                                true, out strErrMsg))
                 {
-                    // アライアスファイルを削除してから出力し直す
-                    Common.DeleteFile(strAliasPath);
-                    switch (ExcelIO.ExportExcelFile(f, strAliasPath, dictSheetAndData,
-                                                    true, out strErrMsg))
-                    {
-                        case -1:
-                            ShowErrMsg(strErrMsg, this);
-                            bSuccessLogOnSb = false;
-                            this.DialogResult = DialogResult.Abort;
-                            return false;
-                        case 0:
-                            lstLogInStrErrMsg.Add(new Log() { ErrMsg = strErrMsg });
-                            bMustFailLog = true;
-                            return false;
-                    }
+                    case -1:
+                        ShowErrMsg(strErrMsg, this);
+                        bSuccessLogOnSb = false;
+                        this.DialogResult = DialogResult.Abort;
+                        return false;
+                    case 0:
+                        lstLogInStrErrMsg.Add(new Log() { ErrMsg = strErrMsg });
+                        bMustFailLog = true;
+                        return false;
                 }
             }
             catch
