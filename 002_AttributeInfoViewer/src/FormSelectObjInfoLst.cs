@@ -257,8 +257,9 @@ namespace AttributeInfoViewer
                     if (tabChange == n4.Text)
                     {
                         FormSelectObjInfoLst.EdittabPage = n4;
-                        // Same column and row search as in the cell change handler. The undo value
-                        // is written straight into the main table.
+                        // Same column and row search as in the cell change handler, but for the
+                        // edited object's row. The undo value is written straight into the main
+                        // table.
                         DataGridView_Ex dataGridView = GetDgv(n4);
                         int a1 = 0;
                         for (int count = dataGridView.Columns.Count; a1 < count; a1++)
@@ -271,7 +272,7 @@ namespace AttributeInfoViewer
                         int num = 0;
                         for (int a2 = dataGridView.RowCount - 1; num < a2; num++)
                         {
-                            if ((string)dataGridView[0, num].Value == dgv_SelectObjs.CurrentCell.Value.ToString())
+                            if ((string)dataGridView[0, num].Value == strObjKey)
                             {
                                 break;
                             }
@@ -297,8 +298,9 @@ namespace AttributeInfoViewer
                     }
                 }
                 FormSelectObjInfoLst.Change = fm;
-                // The tree is rebuilt afterward so it shows the value just restored.
-                SetInfoList(strObjKey);
+                // The tree is rebuilt afterward so it shows the value just restored, when the
+                // edited object is the one shown.
+                if (strObjKey == (string)dgv_SelectObjs.CurrentCell.Value) SetInfoList(strObjKey);
             }
         }
 

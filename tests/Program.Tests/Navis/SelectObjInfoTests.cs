@@ -81,6 +81,22 @@ namespace Program.Tests.Navis
         }
 
         [Fact]
+        public void CtrlU_AfterShowingAnotherObject_UndoesTheEditedObjectsRow_AndKeepsTheShownObject()
+        {
+            FormExtendedDataLst list = ListFixture.OpenLoadedList();
+            Open(list, 0, 2);
+            FormSelectObjInfoLst info = Application.OpenForms.OfType<FormSelectObjInfoLst>().Last();
+            Show(info, 1);
+            Edit(info, "材質", "新材");
+            Show(info, 0);
+            Dialogs.Run(() => Dialogs.Raise(info, "OnKeyDown", new KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.U)), f => { });
+            Assert.Equal(new[] { "sample.dwg:1A0,車道中心線,100,アスファルト,参照.txt", "sample.dwg:1A2,擁壁,10,鉄筋コンクリート," },
+                ListFixture.Rows(list, Basic).Where((r, i) => i != 1));
+            Assert.Contains("名称|擁壁|文字", Tree(info));
+            Done(list);
+        }
+
+        [Fact]
         public void EditNeedsTheEditSetting_NumberRowsTakeNumbers_AndSomeCellMustBeSelected()
         {
             FormExtendedDataLst list = ListFixture.OpenLoadedList();
