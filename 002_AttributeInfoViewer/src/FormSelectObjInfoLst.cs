@@ -159,7 +159,10 @@ namespace AttributeInfoViewer
             FormExtendedDataLst form1 = (FormExtendedDataLst)Owner;
             this.SabDictTbpTxtAndCtrlName = form1.DictTbpTxtAndCtrlName;
 
+            // Detached first so that each rebuild leaves one handler of each, not one more.
+            this.tgv_InfoList.CellValueChanged -= tgv_InfoList_CellChange;
             this.tgv_InfoList.CellValueChanged += tgv_InfoList_CellChange;
+            this.tgv_InfoList.CellEnter -= CellEventHandler;
             this.tgv_InfoList.CellEnter += CellEventHandler;
 
             // Clipboard copy is turned off for both grids.
@@ -202,6 +205,8 @@ namespace AttributeInfoViewer
 
                 if (strObjKey == (string)dgv_SelectObjs.CurrentCell.Value) SetInfoList(strObjKey);
             }
+            // SetInfoList attaches the handler again, so it is detached before it is attached.
+            form.tgv_InfoList.CellValueChanged -= form.tgv_InfoList_CellChange;
             form.tgv_InfoList.CellValueChanged += form.tgv_InfoList_CellChange;
 
             Press_Z_B = true;
@@ -215,6 +220,7 @@ namespace AttributeInfoViewer
             {
                 SetInfoList(strObjKey);
             }
+            form.tgv_InfoList.CellValueChanged -= form.tgv_InfoList_CellChange;
             form.tgv_InfoList.CellValueChanged += form.tgv_InfoList_CellChange;
             Press_Z_B = true;
         }
