@@ -231,8 +231,10 @@ namespace AttributeInfoManagement
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
 
             // The pair ("", "") means no definition has been stored yet for this group. In that
-            // case the first definition is preselected.
-            if (!TargetCtrl.AssignCondDefInfo.Equals(("", "")))
+            // case, and when the stored definition is not offered here, the first definition is
+            // preselected.
+            if (!TargetCtrl.AssignCondDefInfo.Equals(("", "")) &&
+                this.cmb_ProSetDef.Items.Contains(TargetCtrl.AssignCondDefInfo.strProSetDef))
             {
                 // This must come before cmb_ProDef is set, because setting it fires
                 // cmb_ProSetDef_SelectedIndexChanged. That handler refills cmb_ProDef and sets

@@ -230,6 +230,29 @@ namespace Program.Tests.Acad
                 }
             });
             Assert.Equal(new[] { "道路|道*,0|ポリライン,点,線分||||舗装|区画線", "標識|||管理|管理番号|ブロック参照|標識" }, shown);
+
+            // 定義「管理」の適用先が一覧にない型だけになった後の条件設定：選べる先頭の定義が選ばれ、OK で出力できる
+            string dwg = Path.Combine(dir, "sample.dwg");
+            File.WriteAllText(dwg, File.ReadAllText(dwg).Replace("AcDbBlockReference,AcDb3dSolid\">", "AcDbCircle\">")
+                .Replace("</PropertySetDefinitions>", "<PropertySetDefinition Name=\"管理2\" AppliesTo=\"AcDbBlockReference\">" +
+                         "<Property Name=\"管理番号\" DataType=\"Text\" /></PropertySetDefinition></PropertySetDefinitions>"));
+            AcadSession.Open(dwg);
+            string def2 = null;
+            messages = Run((form, ui) =>
+            {
+                ui.Next = f => Dialogs.ChooseFiles(f, Path.Combine(dir, "ctrl.xlsx"));
+                Click(form, "btn_SelectCtrlFile");
+                Get<ListBox>(form, "lst_InfoFileName").SelectedIndex = 1;
+                ui.Next = f =>
+                {
+                    def2 = Get<ComboBox>(f, "cmb_ProSetDef").Text;
+                    ((DataTable)Get<DataGridView>(f, "dgv_ObjType").DataSource).Select("col_ObjType = 'ブロック参照'")[0]["col_Chk"] = true;
+                    Click(f, "btn_OK");
+                };
+                Click(form, "btn_SetConds");
+            });
+            Assert.Equal(new[] { "属性付与条件ファイルの出力が完了しました。" }, messages);
+            Assert.Equal("管理2", def2);
         }
 
         [Fact]
