@@ -344,10 +344,10 @@ namespace AttributeInfoViewer
                             {
                                 dicClrIdxFlag = true;
                             }
-                            // Template items are shared rather than copied. Setting HasClrIdx here
-                            // also marks the same TplData object in any other set built from the
-                            // same template.
-                            foreach (var item in keyValuePair.Value)
+                            // Each set gets copies of the template items, so setting HasClrIdx here
+                            // or later marks this set's column alone, not the same column of another
+                            // set built from the same template.
+                            foreach (var item in keyValuePair.Value.Select(t => t.Copy()))
                             {
                                 if (dicClrIdxFlag && dicClrIdx[strProSetName].Contains(item.ProName))
                                 {

@@ -450,6 +450,10 @@ namespace AttributeInfoViewer.Data
         public bool HasClrIdx { get; set; }
         public TplData() { }
         /// <summary>
+        /// A separate item with the same values, for a set that must not share its template's item.
+        /// </summary>
+        public TplData Copy() { return (TplData)MemberwiseClone(); }
+        /// <summary>
         /// Fills the item from one settings row, trimmed of line breaks by Common.RemoveNewLine. It
         /// checks the name, the type and the flag in that order and stops at the first failure. A
         /// failed call can leave ProName, or ProName and DataType, already overwritten.

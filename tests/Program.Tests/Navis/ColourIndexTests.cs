@@ -221,6 +221,23 @@ namespace Program.Tests.Navis
         }
 
         [Fact]
+        public void AnIndexMarksTheColumnOfItsOwnSet_NotOfAnotherBranchOfTheSameTemplate()
+        {
+            ListFixture.CopyModel();
+            string dir = Path.GetDirectoryName(ListFixture.Model);
+            ListFixture.SetCell(Path.Combine(dir, "道路_プロパティセット定義.xlsx"), "リスト", "B2", "2"); // 基本情報-1, 基本情報-2
+            Directory.CreateDirectory(Path.GetDirectoryName(IdxPath));
+            ListFixture.Book(IdxPath.Replace("道路_基本情報_", "道路_基本情報-1_"), ("延長", new[] { new[] { "" } }));
+            FormExtendedDataLst list = ListFixture.OpenList(ListFixture.Model);
+            ListFixture.Load(list);
+            Color Header(string tab) => Dialogs.Find<TabControl>(list, "tbc_Main").TabPages.Cast<TabPage>().First(p => p.Text == tab)
+                .Controls.OfType<DataGridView>().First().Columns[2].HeaderCell.Style.BackColor;
+            Assert.NotEqual(Header("道路_基本情報-1"), Header("道路_基本情報-2"));
+            Assert.Equal(Header("道路_工程"), Header("道路_基本情報-2"));
+            ListFixture.Close(list);
+        }
+
+        [Fact]
         public void SettingsBlock_IsFoundWhereverItStands_AndMustHoldNineRowsAndColumns()
         {
             XmlData xml = Xml();
