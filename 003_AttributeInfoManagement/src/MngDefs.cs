@@ -430,29 +430,29 @@ internal partial class MngDefs
             // If the group has no entry, targetObjTypes is null and the loop below throws. The
             // same applies to objDictProList.
             objtps.TryGetValue(grp, out var targetObjTypes);
-            // One PropertySetDefinition object is created for each group but registered once for
-            // each object type inside the loop below.
-            using (PropertySetDefinition proDef
-                = new Autodesk.Aec.PropertyData.DatabaseServices.PropertySetDefinition())
+            #region 対象オブジェクト型をセット
+            StringCollection keys = new StringCollection();
+            foreach (var key in targetObjTypes)
             {
-                proDef.SetToStandard(db);
-                proDef.SubSetDatabaseDefaults(db);
+                keys.AddRange(AssignCondData.GetTargetObj_ProSetDef(key));
+            }
+            #endregion
 
-                #region 対象オブジェクト型をセット
-                StringCollection keys = new StringCollection();
-                foreach (var key in targetObjTypes)
+            #region プロパティ定義をセット
+
+            GetPro_Attris.TryGetValue(grp, out var objDictProList);
+            var grps = objDictProList.Keys.ToArray();
+            foreach (var objtype in grps)
+            {
+                // A definition object is registered under one name only, so each object type gets
+                // its own, which holds that type's properties alone.
+                using (PropertySetDefinition proDef
+                    = new Autodesk.Aec.PropertyData.DatabaseServices.PropertySetDefinition())
                 {
-                    keys.AddRange(AssignCondData.GetTargetObj_ProSetDef(key));
-                }
-                proDef.SetAppliesToFilter(keys, false);
-                #endregion
+                    proDef.SetToStandard(db);
+                    proDef.SubSetDatabaseDefaults(db);
+                    proDef.SetAppliesToFilter(keys, false);
 
-                #region プロパティ定義をセット
-
-                GetPro_Attris.TryGetValue(grp, out var objDictProList);
-                var grps = objDictProList.Keys.ToArray();
-                foreach (var objtype in grps)
-                {
                     List<(string, TplSheetData.DATA_TYPE)> DictAttrTypeAndCondDatas = new List<(string, TplSheetData.DATA_TYPE)>();
                     objDictProList.TryGetValue(objtype, out DictAttrTypeAndCondDatas);
                     foreach (var tplSheetData in DictAttrTypeAndCondDatas)
