@@ -424,8 +424,8 @@ internal partial class MngDefs
         logs = new List<Log>();
         foreach (string grp in strTargetGrps)
         {
-            // logs is reset for each group, and the method returns at the end of the first group,
-            // so only the first group in strTargetGrps is processed.
+            // logs is reset for each group. The first group that logs an entry ends the method
+            // with false, so logs then holds that group's entries.
             logs = new List<Log>();
             // If the group has no entry, targetObjTypes is null and the loop below throws. The
             // same applies to objDictProList.
@@ -542,7 +542,6 @@ internal partial class MngDefs
             {
                 return false;
             }
-            return true;
         }
         return true;
     }
